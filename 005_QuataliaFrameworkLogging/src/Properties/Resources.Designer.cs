@@ -1,0 +1,63 @@
+namespace Quatalia.Framework.Logging.Properties
+{
+	using System.CodeDom.Compiler;
+	using System.ComponentModel;
+	using System.Diagnostics;
+	using System.Globalization;
+	using System.Resources;
+
+	/// <summary>
+	/// A strongly-typed resource class, for looking up localized strings, etc.
+	/// </summary>
+	[GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "2.0.0.0")]
+	[DebuggerNonUserCode]
+	internal class Resources
+	{
+		private static ResourceManager resourceMan;
+
+		private static CultureInfo resourceCulture;
+
+		internal Resources()
+		{
+		}
+
+		/// <summary>
+		/// Returns the cached ResourceManager instance used by this class.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		internal static ResourceManager ResourceManager
+		{
+			get
+			{
+				if (object.ReferenceEquals(resourceMan, null))
+				{
+					ResourceManager temp = new ResourceManager("Quatalia.Framework.Logging.Properties.Resources", typeof(Resources).Assembly);
+					resourceMan = temp;
+				}
+				return resourceMan;
+			}
+		}
+
+		/// <summary>
+		/// Overrides the current thread's CurrentUICulture property for all
+		/// resource lookups using this strongly typed resource class.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Advanced)]
+		internal static CultureInfo Culture
+		{
+			get { return resourceCulture; }
+			set { resourceCulture = value; }
+		}
+
+		/// <summary>
+		/// Looks up the schema for the exception logging configuration.
+		/// </summary>
+		internal static string ExceptionLoggingConfiguarationSchema
+		{
+			get
+			{
+				return ResourceManager.GetString("ExceptionLoggingConfiguarationSchema", resourceCulture);
+			}
+		}
+	}
+}
