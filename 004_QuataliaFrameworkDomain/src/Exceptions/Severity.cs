@@ -38,6 +38,26 @@ namespace Quatalia.Framework.Domain.Exceptions
 		Low = 1,
 		Medium = 2,
 		High = 3,
-		Catastrophic = 4
+		Catastrophic = 4,
+
+		// The names the other parts use. Unknown to Critical stay contiguous, because the
+		// exception logging configuration reads its handlers by looping over that range.
+		None,
+		Unknown,
+		Undefined,
+		Debug,
+		Info,
+		Information,
+		Informational,
+		Warning,
+		Error,
+		Major,
+		Severe,
+		Alert,
+		Fatal,
+		Unrecoverable,
+		Critical,
+		ERROR,
+		SkipEventLogEntry
 	}
 }

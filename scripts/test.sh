@@ -1,0 +1,25 @@
+#!/usr/bin/env bash
+# Builds everything and runs the NUnit 2.6.4 test assembly under Mono.
+# Ends with the line "N passed, N failed"; exits non-zero when the build breaks or a test fails.
+set -u
+cd "$(dirname "$0")/.."
+ROOT=$(pwd)
+export TZ=America/New_York LANG=en_US.UTF-8 LC_ALL=en_US.UTF-8
+export MONO_EVENTLOG_TYPE="local:$ROOT/bin/eventlog"
+mkdir -p "$ROOT/bin/eventlog/Application"
+
+dotnet build Quatalia.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
+
+cd "$ROOT/bin"
+rm -f TestResult.xml
+nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml
+rc=$?
+attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
+if [ -f TestResult.xml ]; then
+  total=$(attr total); errors=$(attr errors); failures=$(attr failures)
+  failed=$((errors + failures)); passed=$((total - failed))
+else
+  passed=0; failed=1
+fi
+echo "$passed passed, $failed failed"
+[ "$rc" = 0 ] && [ "$failed" = 0 ]
