@@ -103,7 +103,7 @@ namespace Quatalia.Framework.Persistence
         {
             return Values().Find(delegate(ReferenceValueType referenceValue)
                                     {
-                                        return referenceValue.OID == oid;
+                                        return referenceValue.Oid == oid;
                                     });
         }
 
