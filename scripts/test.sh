@@ -21,5 +21,16 @@ if [ -f TestResult.xml ]; then
 else
   passed=0; failed=1
 fi
+
+# PowerShellObjectTemplates runs in PowerShell 7 (the dotnet tool, installed by .ci/run into /opt/pwsh).
+PWSH=$(command -v pwsh || echo /opt/pwsh/pwsh)
+ps=$("$PWSH" -NoProfile -File "$ROOT/tests/PowerShell/PowerShellObjectTemplatesTests.ps1" 2>&1)
+echo "$ps"
+line=$(echo "$ps" | grep -E '^[0-9]+ passed, [0-9]+ failed$' | tail -1)
+if [ -n "$line" ]; then
+  passed=$((passed + ${line%% passed*})); f=${line##*, }; failed=$((failed + ${f%% failed}))
+else
+  failed=$((failed + 1))
+fi
 echo "$passed passed, $failed failed"
 [ "$rc" = 0 ] && [ "$failed" = 0 ]
