@@ -29,6 +29,26 @@ namespace Quatalia.Framework.Rules
 		///OR_OPERATOR_NAME
 		///</summary>
 		public const string OR_OPERATOR_NAME = "OR";
+
+		///<summary>
+		///EQUALTO_OPERATOR_NAME
+		///</summary>
+		public const string EQUALTO_OPERATOR_NAME = "EQUALTO";
+
+		///<summary>
+		///STARTSWITH_OPERATOR_NAME
+		///</summary>
+		public const string STARTSWITH_OPERATOR_NAME = "STARTSWITH";
+
+		///<summary>
+		///ENDSWITH_OPERATOR_NAME
+		///</summary>
+		public const string ENDSWITH_OPERATOR_NAME = "ENDSWITH";
+
+		///<summary>
+		///CONTAINS_OPERATOR_NAME
+		///</summary>
+		public const string CONTAINS_OPERATOR_NAME = "CONTAINS";
 	
         ///<summary>
         ///INVALID_OPERATOR_NAME
@@ -41,7 +61,7 @@ namespace Quatalia.Framework.Rules
 		#region Protected Fields
 
 		/// <summary>
-		/// Filled once by the static constructor. All rules share the same three Operator
+		/// Filled once by the static constructor. All rules share the same Operator
 		/// instances.
 		/// </summary>
 		protected static Hashtable i_ListOfOperators;
@@ -141,6 +161,39 @@ namespace Quatalia.Framework.Rules
 			ruleStack.Push(retValue);
 		}		
 
+		// The text operators pop the argument (top of the stack), then the subject.
+		private void EQUALTO(Stack ruleStack)
+		{
+			string Argument = (string) ruleStack.Pop();
+			string Subject = (string) ruleStack.Pop();
+
+			ruleStack.Push(Subject == Argument);
+		}
+
+		private void STARTSWITH(Stack ruleStack)
+		{
+			string Argument = (string) ruleStack.Pop();
+			string Subject = (string) ruleStack.Pop();
+
+			ruleStack.Push(Subject.StartsWith(Argument));
+		}
+
+		private void ENDSWITH(Stack ruleStack)
+		{
+			string Argument = (string) ruleStack.Pop();
+			string Subject = (string) ruleStack.Pop();
+
+			ruleStack.Push(Subject.EndsWith(Argument));
+		}
+
+		private void CONTAINS(Stack ruleStack)
+		{
+			string Argument = (string) ruleStack.Pop();
+			string Subject = (string) ruleStack.Pop();
+
+			ruleStack.Push(Subject.Contains(Argument));
+		}
+
 		#endregion
 
 		#region Operator Methods Setup (.NET requirement)
@@ -164,11 +217,31 @@ namespace Quatalia.Framework.Rules
 			NOT.ApplyTo += new OperatorDelegate(NOT.NOT);
 			NOT.Name = NOT_OPERATOR_NAME;
 
+			Operator EQUALTO = new Operator();
+			EQUALTO.ApplyTo += new OperatorDelegate(EQUALTO.EQUALTO);
+			EQUALTO.Name = EQUALTO_OPERATOR_NAME;
+
+			Operator STARTSWITH = new Operator();
+			STARTSWITH.ApplyTo += new OperatorDelegate(STARTSWITH.STARTSWITH);
+			STARTSWITH.Name = STARTSWITH_OPERATOR_NAME;
+
+			Operator ENDSWITH = new Operator();
+			ENDSWITH.ApplyTo += new OperatorDelegate(ENDSWITH.ENDSWITH);
+			ENDSWITH.Name = ENDSWITH_OPERATOR_NAME;
+
+			Operator CONTAINS = new Operator();
+			CONTAINS.ApplyTo += new OperatorDelegate(CONTAINS.CONTAINS);
+			CONTAINS.Name = CONTAINS_OPERATOR_NAME;
+
 			//Make the operators available for add/look-up
 			Hashtable ListOfOperators = new Hashtable();
 			ListOfOperators.Add(AND_OPERATOR_NAME, AND);
 			ListOfOperators.Add(OR_OPERATOR_NAME, OR);
 			ListOfOperators.Add(NOT_OPERATOR_NAME, NOT);
+			ListOfOperators.Add(EQUALTO_OPERATOR_NAME, EQUALTO);
+			ListOfOperators.Add(STARTSWITH_OPERATOR_NAME, STARTSWITH);
+			ListOfOperators.Add(ENDSWITH_OPERATOR_NAME, ENDSWITH);
+			ListOfOperators.Add(CONTAINS_OPERATOR_NAME, CONTAINS);
 
 			Operator.ListOfOperators = ListOfOperators;			
 		}

@@ -19,8 +19,8 @@ namespace Quatalia.Framework.Rules
 		    // If the name is missing this is null, and the next line throws NullReferenceException
 		    // rather than PropositionNotFoundException.
 		    Variable variableFromContext = ruleContext.VariableNamed(Name);
-		    // Pushes a string. None of the shown operators accept strings, so a variable reaching
-		    // AND, OR or NOT fails with InvalidCastException.
+		    // Pushes a string for the text operators (EQUALTO, STARTSWITH, ENDSWITH, CONTAINS); a
+		    // variable reaching AND, OR or NOT fails with InvalidCastException.
 		    ruleStack.Push(variableFromContext.Value);
 		
 		}	

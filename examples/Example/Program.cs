@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Rules;
 
 namespace Example
 {
@@ -12,6 +13,7 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			RunRule();
 			return 0;
 		}
 
@@ -32,6 +34,50 @@ namespace Example
 				Console.WriteLine("Assembly:  {0}", e.AssemblyName);
 				foreach (DictionaryEntry entry in e.Context) Console.WriteLine("Context:   {0} = {1}", entry.Key, entry.Value);
 			}
+		}
+
+		private static void RunRule()
+		{
+			RuleEngine engine = new RuleEngine();
+			engine.AddRule(new CaseManagerRule());
+			foreach (string name in new string[] { "Johnson", "Smith" })
+			{
+				Hashtable data = new Hashtable();
+				data["Patient.Name"] = name;
+				data["Patient.IsInpatient"] = true;
+				Console.WriteLine("Rule for {0}:", name);
+				engine.RunOn(data, typeof(CaseManagerRule).FullName);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Patient.Name STARTSWITH "J" AND Patient.IsInpatient: assigns a case manager when it holds.
+	/// </summary>
+	[Serializable]
+	public class CaseManagerRule : ActivityRule
+	{
+		protected override RuleContext CreateContextUsing(Hashtable data)
+		{
+			RuleContext context = base.CreateContextUsing(data);
+			context.AddElement(new Variable("Patient.Name", (string) data["Patient.Name"]));
+			context.AddElement(new Variable("Prefix", "J"));
+			context.AddElement(new Proposition("Patient.IsInpatient", (bool) data["Patient.IsInpatient"]));
+			return context;
+		}
+
+		protected override void CreateRuleElements()
+		{
+			AddElement(new Variable("Patient.Name"));
+			AddElement(new Variable("Prefix"));
+			AddElement(Operator.OperatorNamed("STARTSWITH"));
+			AddElement(new Proposition("Patient.IsInpatient"));
+			AddElement(Operator.OperatorNamed("AND"));
+		}
+
+		protected override void Activity(Hashtable ruleData)
+		{
+			Console.WriteLine("  holds: case manager assigned to {0}", ruleData["Patient.Name"]);
 		}
 	}
 }
