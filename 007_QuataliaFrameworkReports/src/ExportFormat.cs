@@ -5,6 +5,9 @@ namespace Quatalia.Framework.Reports {
     public enum ExportFormat {
 		PDF = 1,
 		Word = 2, 
-		Excel = 3
+		Excel = 3,
+		// The names the ComponentOne provider uses for the Word and Excel exports.
+		RTF = Word,
+		XLS = Excel
 	}
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Text;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Reports;
 
 namespace Example
 {
@@ -12,6 +14,7 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			ExportReport();
 			return 0;
 		}
 
@@ -31,6 +34,18 @@ namespace Example
 				Console.WriteLine("Server: {0}, identity: {1}, app domain: {2}", e.Server, e.WindowsIdentity, e.AppDomainName);
 				Console.WriteLine("Assembly:  {0}", e.AssemblyName);
 				foreach (DictionaryEntry entry in e.Context) Console.WriteLine("Context:   {0} = {1}", entry.Key, entry.Value);
+			}
+		}
+
+		private static void ExportReport()
+		{
+			SalesReport report = new SalesReport();
+			((ComponentOneProvider) report.Provider).ReportLocatorConfigKey = "Example.ReportPath";
+			foreach (ExportFormat format in report.AvailableExportFormats())
+			{
+				byte[] bytes = report.GenerateExportStream(format);
+				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
+				Console.Write(Encoding.UTF8.GetString(bytes));
 			}
 		}
 	}
