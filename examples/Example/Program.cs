@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Rules;
 using Quatalia.Framework.Reports;
 
 namespace Example
@@ -14,6 +15,7 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			RunRule();
 			ExportReport();
 			return 0;
 		}
@@ -37,6 +39,20 @@ namespace Example
 			}
 		}
 
+		private static void RunRule()
+		{
+			RuleEngine engine = new RuleEngine();
+			engine.AddRule(new CaseManagerRule());
+			foreach (string name in new string[] { "Johnson", "Smith" })
+			{
+				Hashtable data = new Hashtable();
+				data["Patient.Name"] = name;
+				data["Patient.IsInpatient"] = true;
+				Console.WriteLine("Rule for {0}:", name);
+				engine.RunOn(data, typeof(CaseManagerRule).FullName);
+			}
+		}
+
 		private static void ExportReport()
 		{
 			SalesReport report = new SalesReport();
@@ -47,6 +63,36 @@ namespace Example
 				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
 				Console.Write(Encoding.UTF8.GetString(bytes));
 			}
+		}
+	}
+
+	/// <summary>
+	/// Patient.Name STARTSWITH "J" AND Patient.IsInpatient: assigns a case manager when it holds.
+	/// </summary>
+	[Serializable]
+	public class CaseManagerRule : ActivityRule
+	{
+		protected override RuleContext CreateContextUsing(Hashtable data)
+		{
+			RuleContext context = base.CreateContextUsing(data);
+			context.AddElement(new Variable("Patient.Name", (string) data["Patient.Name"]));
+			context.AddElement(new Variable("Prefix", "J"));
+			context.AddElement(new Proposition("Patient.IsInpatient", (bool) data["Patient.IsInpatient"]));
+			return context;
+		}
+
+		protected override void CreateRuleElements()
+		{
+			AddElement(new Variable("Patient.Name"));
+			AddElement(new Variable("Prefix"));
+			AddElement(Operator.OperatorNamed("STARTSWITH"));
+			AddElement(new Proposition("Patient.IsInpatient"));
+			AddElement(Operator.OperatorNamed("AND"));
+		}
+
+		protected override void Activity(Hashtable ruleData)
+		{
+			Console.WriteLine("  holds: case manager assigned to {0}", ruleData["Patient.Name"]);
 		}
 	}
 }
