@@ -7,7 +7,6 @@ namespace Quatalia.Framework.Logging.Configuration
 	using System.IO;
 	using System.Xml;
 	using Quatalia.Framework.Configuration;
-	using Quatalia.Framework.ConfigurationService;
 	using Quatalia.Framework.Domain.Exceptions;
 	using Quatalia.Framework.Domain.Xml;
 	using Quatalia.Framework.Logging.ExceptionHandlers;

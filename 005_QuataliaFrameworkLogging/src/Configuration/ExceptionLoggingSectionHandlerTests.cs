@@ -52,7 +52,7 @@ namespace Quatalia.Framework.Logging.Configuration
 		private readonly string[] GENERAL_SETTINGS                  = 
 			{"EventLog.LogName", "EventLog.Source", "SQLLog.ConnectionString"};
 		private readonly string[] GENERAL_SETTING_VALUES            = 
-			{"Application", "Quatalia.Framework", "Server=dbserver.example;Database=FrameworkTests;UID=app_user;PWD=<password>;Pooling=false"};
+			{"Application", "Quatalia.Framework", ApplicationConfiguration.ConfigurationNamed("ConnectionString")};
 		
 		#endregion Constants
 

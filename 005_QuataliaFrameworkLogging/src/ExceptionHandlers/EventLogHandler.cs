@@ -109,11 +109,11 @@ namespace Quatalia.Framework.Logging.ExceptionHandlers
         private string ExceptionSourceUsing(Exception exception, NameValueCollection runtimeSettings)
         {
             string exceptionSource = RuntimeSettingNamed(runtimeSettings, SOURCE_SETTING);
-            // Precedence is runtime setting, then exception.Source, then the fixed default, so the
-            // source is never null or empty.
+            // Precedence is runtime setting, then exception.Source (the inner exception's when this
+            // one was never thrown), then the fixed default, so the source is never null or empty.
             bool sourceSpecified = exceptionSource != null && !exceptionSource.Equals(String.Empty);
 
-            if (!sourceSpecified) exceptionSource = exception.Source;
+            if (!sourceSpecified) exceptionSource = exception.Source ?? (exception.InnerException == null ? null : exception.InnerException.Source);
 
             sourceSpecified = exceptionSource != null && exceptionSource.Length != 0;
             if (!sourceSpecified) exceptionSource = DEFAULT_SOURCE_NAME;

@@ -5,11 +5,10 @@ using System.Runtime.Serialization;
 namespace Quatalia.Framework.Logging.Exceptions
 {
     /// <summary>
-    /// Serializable and the (info, context) constructor work together so this exception can be
-    /// serialized across AppDomain or remoting boundaries; removing either breaks deserialization.
+    /// The message constants and the parameterless constructor; ApplicationLogServiceException.cs
+    /// holds the other constructors.
     /// </summary>
-    [Serializable]
-    public class ApplicationLogServiceException : EnterpriseException
+    public partial class ApplicationLogServiceException : EnterpriseException
     {
         //--------------------------------------------------------------------------
         // String Constants
@@ -28,13 +27,5 @@ namespace Quatalia.Framework.Logging.Exceptions
         // Constructors
         //--------------------------------------------------------------------------
         public ApplicationLogServiceException() { }
-        public ApplicationLogServiceException( String message ) : base( message ) { }
-        public ApplicationLogServiceException( String message, Exception innerException ) : base( message, innerException ) { }
-        public ApplicationLogServiceException( String message, Severity severity ) : base( message, severity ) { }
-        public ApplicationLogServiceException( String message, Exception innerException, Severity severity ) : base( message, innerException, severity ) { }
-        /// <summary>
-        /// The runtime uses this constructor when deserializing the exception.
-        /// </summary>
-        public ApplicationLogServiceException( SerializationInfo info, StreamingContext context ) : base( info, context ) { }
     }
 }

@@ -12,7 +12,7 @@ namespace Quatalia.Framework.Logging.Exceptions
 	/// Implements Application Logging Service exceptions.
 	/// </summary>
 	[Serializable]
-	public class ApplicationLogServiceException : EnterpriseException
+	public partial class ApplicationLogServiceException : EnterpriseException
 	{
 		#region Constructors
 
