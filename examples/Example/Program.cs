@@ -4,6 +4,7 @@ using System.Diagnostics;
 using Quatalia.Framework.Domain.Exceptions;
 using Quatalia.Framework.Logging;
 using Quatalia.Framework.Logging.ExceptionHandlers;
+using Quatalia.Framework.Rules;
 
 namespace Example
 {
@@ -16,6 +17,7 @@ namespace Example
 		{
 			RaiseEnterpriseException();
 			LogExceptionToEventLog();
+			RunRule();
 			return 0;
 		}
 
@@ -62,6 +64,50 @@ namespace Example
 			EventLogEntry entry = log.Entries[log.Entries.Count - 1];
 			Console.WriteLine("Event log entry {0} from {1}:", entry.Index, entry.Source);
 			Console.WriteLine(entry.Message);
+		}
+
+		private static void RunRule()
+		{
+			RuleEngine engine = new RuleEngine();
+			engine.AddRule(new CaseManagerRule());
+			foreach (string name in new string[] { "Johnson", "Smith" })
+			{
+				Hashtable data = new Hashtable();
+				data["Patient.Name"] = name;
+				data["Patient.IsInpatient"] = true;
+				Console.WriteLine("Rule for {0}:", name);
+				engine.RunOn(data, typeof(CaseManagerRule).FullName);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Patient.Name STARTSWITH "J" AND Patient.IsInpatient: assigns a case manager when it holds.
+	/// </summary>
+	[Serializable]
+	public class CaseManagerRule : ActivityRule
+	{
+		protected override RuleContext CreateContextUsing(Hashtable data)
+		{
+			RuleContext context = base.CreateContextUsing(data);
+			context.AddElement(new Variable("Patient.Name", (string) data["Patient.Name"]));
+			context.AddElement(new Variable("Prefix", "J"));
+			context.AddElement(new Proposition("Patient.IsInpatient", (bool) data["Patient.IsInpatient"]));
+			return context;
+		}
+
+		protected override void CreateRuleElements()
+		{
+			AddElement(new Variable("Patient.Name"));
+			AddElement(new Variable("Prefix"));
+			AddElement(Operator.OperatorNamed("STARTSWITH"));
+			AddElement(new Proposition("Patient.IsInpatient"));
+			AddElement(Operator.OperatorNamed("AND"));
+		}
+
+		protected override void Activity(Hashtable ruleData)
+		{
+			Console.WriteLine("  holds: case manager assigned to {0}", ruleData["Patient.Name"]);
 		}
 	}
 }
