@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using System.Text;
 using Quatalia.Framework.Domain.Exceptions;
 using Quatalia.Framework.Logging;
 using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Rules;
+using Quatalia.Framework.Reports;
 
 namespace Example
 {
@@ -18,6 +20,7 @@ namespace Example
 			RaiseEnterpriseException();
 			LogExceptionToEventLog();
 			RunRule();
+			ExportReport();
 			return 0;
 		}
 
@@ -77,6 +80,18 @@ namespace Example
 				data["Patient.IsInpatient"] = true;
 				Console.WriteLine("Rule for {0}:", name);
 				engine.RunOn(data, typeof(CaseManagerRule).FullName);
+			}
+		}
+
+		private static void ExportReport()
+		{
+			SalesReport report = new SalesReport();
+			((ComponentOneProvider) report.Provider).ReportLocatorConfigKey = "Example.ReportPath";
+			foreach (ExportFormat format in report.AvailableExportFormats())
+			{
+				byte[] bytes = report.GenerateExportStream(format);
+				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
+				Console.Write(Encoding.UTF8.GetString(bytes));
 			}
 		}
 	}
