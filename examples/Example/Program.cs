@@ -1,7 +1,12 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
+using System.Text;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Logging;
+using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Rules;
+using Quatalia.Framework.Reports;
 
 namespace Example
 {
@@ -13,7 +18,9 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			LogExceptionToEventLog();
 			RunRule();
+			ExportReport();
 			return 0;
 		}
 
@@ -36,6 +43,32 @@ namespace Example
 			}
 		}
 
+		/// <summary>
+		/// Routes Console.Error through ExceptionWriter, which hands a Medium exception to an
+		/// EventLogHandler, then reads the entry back from the Application log.
+		/// </summary>
+		private static void LogExceptionToEventLog()
+		{
+			ExceptionWriter writer = ExceptionWriter.EnableLogging();
+			writer.AddHandler(new EventLogHandler(), Severity.Medium);
+			try
+			{
+				EnterpriseException e = new EnterpriseException("The nightly import stopped.", Severity.Medium);
+				e.AddContextItem("File", "orders.csv");
+				throw e;
+			}
+			catch (EnterpriseException e)
+			{
+				Console.Error.WriteLine(e);
+			}
+			ExceptionWriter.DisableLogging();
+
+			EventLog log = new EventLog("Application");
+			EventLogEntry entry = log.Entries[log.Entries.Count - 1];
+			Console.WriteLine("Event log entry {0} from {1}:", entry.Index, entry.Source);
+			Console.WriteLine(entry.Message);
+		}
+
 		private static void RunRule()
 		{
 			RuleEngine engine = new RuleEngine();
@@ -47,6 +80,18 @@ namespace Example
 				data["Patient.IsInpatient"] = true;
 				Console.WriteLine("Rule for {0}:", name);
 				engine.RunOn(data, typeof(CaseManagerRule).FullName);
+			}
+		}
+
+		private static void ExportReport()
+		{
+			SalesReport report = new SalesReport();
+			((ComponentOneProvider) report.Provider).ReportLocatorConfigKey = "Example.ReportPath";
+			foreach (ExportFormat format in report.AvailableExportFormats())
+			{
+				byte[] bytes = report.GenerateExportStream(format);
+				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
+				Console.Write(Encoding.UTF8.GetString(bytes));
 			}
 		}
 	}
