@@ -1,6 +1,12 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
+using System.Text;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Logging;
+using Quatalia.Framework.Logging.ExceptionHandlers;
+using Quatalia.Framework.Rules;
+using Quatalia.Framework.Reports;
 
 namespace Example
 {
@@ -12,6 +18,9 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			LogExceptionToEventLog();
+			RunRule();
+			ExportReport();
 			return 0;
 		}
 
@@ -32,6 +41,88 @@ namespace Example
 				Console.WriteLine("Assembly:  {0}", e.AssemblyName);
 				foreach (DictionaryEntry entry in e.Context) Console.WriteLine("Context:   {0} = {1}", entry.Key, entry.Value);
 			}
+		}
+
+		/// <summary>
+		/// Routes Console.Error through ExceptionWriter, which hands a Medium exception to an
+		/// EventLogHandler, then reads the entry back from the Application log.
+		/// </summary>
+		private static void LogExceptionToEventLog()
+		{
+			ExceptionWriter writer = ExceptionWriter.EnableLogging();
+			writer.AddHandler(new EventLogHandler(), Severity.Medium);
+			try
+			{
+				EnterpriseException e = new EnterpriseException("The nightly import stopped.", Severity.Medium);
+				e.AddContextItem("File", "orders.csv");
+				throw e;
+			}
+			catch (EnterpriseException e)
+			{
+				Console.Error.WriteLine(e);
+			}
+			ExceptionWriter.DisableLogging();
+
+			EventLog log = new EventLog("Application");
+			EventLogEntry entry = log.Entries[log.Entries.Count - 1];
+			Console.WriteLine("Event log entry {0} from {1}:", entry.Index, entry.Source);
+			Console.WriteLine(entry.Message);
+		}
+
+		private static void RunRule()
+		{
+			RuleEngine engine = new RuleEngine();
+			engine.AddRule(new CaseManagerRule());
+			foreach (string name in new string[] { "Johnson", "Smith" })
+			{
+				Hashtable data = new Hashtable();
+				data["Patient.Name"] = name;
+				data["Patient.IsInpatient"] = true;
+				Console.WriteLine("Rule for {0}:", name);
+				engine.RunOn(data, typeof(CaseManagerRule).FullName);
+			}
+		}
+
+		private static void ExportReport()
+		{
+			SalesReport report = new SalesReport();
+			((ComponentOneProvider) report.Provider).ReportLocatorConfigKey = "Example.ReportPath";
+			foreach (ExportFormat format in report.AvailableExportFormats())
+			{
+				byte[] bytes = report.GenerateExportStream(format);
+				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
+				Console.Write(Encoding.UTF8.GetString(bytes));
+			}
+		}
+	}
+
+	/// <summary>
+	/// Patient.Name STARTSWITH "J" AND Patient.IsInpatient: assigns a case manager when it holds.
+	/// </summary>
+	[Serializable]
+	public class CaseManagerRule : ActivityRule
+	{
+		protected override RuleContext CreateContextUsing(Hashtable data)
+		{
+			RuleContext context = base.CreateContextUsing(data);
+			context.AddElement(new Variable("Patient.Name", (string) data["Patient.Name"]));
+			context.AddElement(new Variable("Prefix", "J"));
+			context.AddElement(new Proposition("Patient.IsInpatient", (bool) data["Patient.IsInpatient"]));
+			return context;
+		}
+
+		protected override void CreateRuleElements()
+		{
+			AddElement(new Variable("Patient.Name"));
+			AddElement(new Variable("Prefix"));
+			AddElement(Operator.OperatorNamed("STARTSWITH"));
+			AddElement(new Proposition("Patient.IsInpatient"));
+			AddElement(Operator.OperatorNamed("AND"));
+		}
+
+		protected override void Activity(Hashtable ruleData)
+		{
+			Console.WriteLine("  holds: case manager assigned to {0}", ruleData["Patient.Name"]);
 		}
 	}
 }
