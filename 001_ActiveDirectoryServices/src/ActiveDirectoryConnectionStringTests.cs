@@ -3,10 +3,8 @@ using System.Collections;
 using System.DirectoryServices;
 // NUnit Namespaces
 using NUnit.Framework;
-using NUnit.Framework.SyntaxHelpers;
 // Custom Namespaces
 using ActiveDirectoryServices.Exceptions;
-using Quatalia.Framework.Domain.Parsing;
 
 namespace ActiveDirectoryServices
 {

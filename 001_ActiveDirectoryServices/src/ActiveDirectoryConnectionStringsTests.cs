@@ -1,6 +1,5 @@
 using System;
 using System.DirectoryServices;
-using Rhino.Mocks;
 using NUnit.Framework;
 
 namespace ActiveDirectoryServices

@@ -473,7 +473,18 @@ namespace ActiveDirectoryServices
 			{
 				// The RootDSE entry is read without a search. This gives the domain's base
 				// distinguished name as a string, or null when the attribute is absent.
-				defaultNamingContext = ( string )aDirectoryEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
+				try
+				{
+					defaultNamingContext = ( string )aDirectoryEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
+				}
+				catch
+				{
+					// Mono cannot bind RootDSE by name; its entry for the bare server is the RootDSE.
+					using( DirectoryEntry serverEntry = new DirectoryEntry( String.Format( FORMAT_SERVER, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
+					{
+						defaultNamingContext = ( string )serverEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
+					}
+				}
 			}
 
 			return defaultNamingContext;
@@ -519,6 +530,7 @@ namespace ActiveDirectoryServices
 
 		#region Constants
 		private const string FORMAT_DEFAULT_NAMING_CONTEXT_SEARCH		= "LDAP://{0}/RootDSE";
+		private const string FORMAT_SERVER								= "LDAP://{0}";
 		private const string FORMAT_USER_SEARCH_FILTER					= "(&(objectClass=user)({0}={1}))";
 		private const string FORMAT_OU_SEARCH_FILTER					= "(&(objectClass=organizationalUnit)(ou={0}))";
 
