@@ -141,6 +141,9 @@ namespace Quatalia.Framework.Domain.Collections
 		{
 			object value = null;
 			TemporalProperty property = this.PropertyAt(when);
+			// The end of the last range, which PropertyAt leaves out, still gives that range's value.
+			if ( property == null && this.Count > 0 && this.CurrentTemporalProperty.Effectivity.EndDate == when )
+				property = this.CurrentTemporalProperty;
 			if ( property != null) 
 			{
 				value = property.Value;

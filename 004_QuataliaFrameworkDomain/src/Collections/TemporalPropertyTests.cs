@@ -86,7 +86,7 @@ namespace Quatalia.Framework.Domain.Collections
         [Test]
         [ExpectedException(
             typeof(TemporalPropertyValueNotEqualException),
-            "Expecting TemporalProperty values to be equal but were Inpatient and Outpatient.")]
+            ExpectedMessage = "Expecting TemporalProperty values to be equal but were Inpatient and Outpatient.")]
         public void TestInvalidJoinWith()
         {
             DateRange range1 = new DateRange(new DateTime(2006, 2, 1, 9, 37, 15, 123), new DateTime(2006, 2, 1, 9, 38, 16, 567));
