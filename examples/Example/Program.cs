@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Text;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Logging;
+using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Rules;
 using Quatalia.Framework.Reports;
 
@@ -15,6 +18,7 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			LogExceptionToEventLog();
 			RunRule();
 			ExportReport();
 			return 0;
@@ -37,6 +41,32 @@ namespace Example
 				Console.WriteLine("Assembly:  {0}", e.AssemblyName);
 				foreach (DictionaryEntry entry in e.Context) Console.WriteLine("Context:   {0} = {1}", entry.Key, entry.Value);
 			}
+		}
+
+		/// <summary>
+		/// Routes Console.Error through ExceptionWriter, which hands a Medium exception to an
+		/// EventLogHandler, then reads the entry back from the Application log.
+		/// </summary>
+		private static void LogExceptionToEventLog()
+		{
+			ExceptionWriter writer = ExceptionWriter.EnableLogging();
+			writer.AddHandler(new EventLogHandler(), Severity.Medium);
+			try
+			{
+				EnterpriseException e = new EnterpriseException("The nightly import stopped.", Severity.Medium);
+				e.AddContextItem("File", "orders.csv");
+				throw e;
+			}
+			catch (EnterpriseException e)
+			{
+				Console.Error.WriteLine(e);
+			}
+			ExceptionWriter.DisableLogging();
+
+			EventLog log = new EventLog("Application");
+			EventLogEntry entry = log.Entries[log.Entries.Count - 1];
+			Console.WriteLine("Event log entry {0} from {1}:", entry.Index, entry.Source);
+			Console.WriteLine(entry.Message);
 		}
 
 		private static void RunRule()
