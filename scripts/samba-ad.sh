@@ -20,6 +20,10 @@ if [ "${1:-}" = stop ]; then
   exit 0
 fi
 
+# One run at a time (several test runs may start together).
+exec 9>"$DIR.lock"
+flock 9
+
 if ! command -v samba >/dev/null || ! command -v ldbsearch >/dev/null; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq samba ldb-tools >/dev/null || exit 1
 fi

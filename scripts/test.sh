@@ -10,7 +10,19 @@ mkdir -p "$ROOT/bin/eventlog/Application"
 
 dotnet build Quatalia.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 
+# The test Active Directory domain (Samba AD DC on 127.0.0.1), left running for the next run.
+bash "$ROOT/scripts/samba-ad.sh" || { echo "0 passed, 1 failed"; exit 1; }
+
 cd "$ROOT/bin"
+# The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.
+ADAM_PORT=$((20000 + RANDOM % 20000))
+while (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null; do ADAM_PORT=$((ADAM_PORT + 1)); done
+mono ADAMSecurityService.exe $ADAM_PORT >ADAMSecurityService.log 2>&1 &
+ADAM_PID=$!
+trap 'kill $ADAM_PID 2>/dev/null' EXIT
+sed -i -E "/(ADAM.SecurityService|OrganizationalHierarchyService).URL/ s#http://127\.0\.0\.1:[0-9]+/#http://127.0.0.1:$ADAM_PORT/#g" Quatalia.Framework.Tests.dll.config
+for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && break; sleep 0.2; done
+
 rm -f TestResult.xml
 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml
 rc=$?
