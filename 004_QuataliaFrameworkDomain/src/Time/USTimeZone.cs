@@ -301,11 +301,9 @@ namespace Quatalia.Framework.Domain.Time
 			return UTCOffsetFor(time);
 		}
 
-		public override bool IsDaylightSavingTime(DateTime time)
-		{
-			return IsDaylightSavingsTime(time);
-		}
-
+		/// <summary>
+		/// Reads the time on this zone's clocks, whatever its Kind says.
+		/// </summary>
 		public override DateTime ToUniversalTime(DateTime time)
 		{
 			return time - UTCOffsetFor(time);
