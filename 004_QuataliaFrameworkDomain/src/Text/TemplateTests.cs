@@ -52,7 +52,7 @@ namespace Quatalia.Framework.Domain.Text
         /// </summary>
         public void TestLocationStruct()
         {
-            TagLocation location = new TagLocation(TEST_OID, TEST_NUMBER_OF_TAGS);
+            TagLocation location = new TagLocation((int) TEST_OID, (int) TEST_NUMBER_OF_TAGS);
 
             // Casting both sides to decimal makes NUnit compare the numeric values rather than
             // boxed values of different types.
