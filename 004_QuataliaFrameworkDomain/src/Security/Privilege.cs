@@ -33,7 +33,7 @@ namespace Quatalia.Framework.Domain.Security
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return Action.GetHashCode() ^ Context.GetHashCode();
 		}
 
 		public bool Equals(Privilege.Actions action, object context)
