@@ -2,7 +2,9 @@ using System;
 using System.Collections;
 using System.Diagnostics;
 using System.Text;
+using Quatalia.Framework.Domain.Collections;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Domain.Text;
 using Quatalia.Framework.Logging;
 using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Rules;
@@ -21,6 +23,7 @@ namespace Example
 			LogExceptionToEventLog();
 			RunRule();
 			ExportReport();
+			SortAndFillTemplate();
 			return 0;
 		}
 
@@ -93,6 +96,25 @@ namespace Example
 				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
 				Console.Write(Encoding.UTF8.GetString(bytes));
 			}
+		}
+
+		/// <summary>
+		/// Sorts entries by a property path, then fills a text template from a context.
+		/// </summary>
+		private static void SortAndFillTemplate()
+		{
+			ArrayList orders = new ArrayList();
+			orders.Add(new DictionaryEntry("Cole", 250m));
+			orders.Add(new DictionaryEntry("Abel", 975m));
+			orders.Add(new DictionaryEntry("Bose", 40m));
+			orders.Sort(new Sorter(SortOrder.Descending, "Value"));
+			foreach (DictionaryEntry order in orders) Console.WriteLine("Order of {0}: {1}", order.Key, order.Value);
+
+			Template template = new Template("Shipping note", "Dear <%#name#%>, your order ships on <%#date{MM/dd/yyyy}#%>.");
+			Hashtable context = new Hashtable();
+			context["name"] = ((DictionaryEntry) orders[0]).Key;
+			context["date"] = new DateTime(2026, 12, 24);
+			Console.WriteLine(template.Substitute(context));
 		}
 	}
 
