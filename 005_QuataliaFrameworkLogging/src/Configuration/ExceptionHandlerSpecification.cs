@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Configuration;
+using System.IO;
 
 using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Domain.Exceptions;
@@ -21,6 +22,7 @@ namespace Quatalia.Framework.Logging.Configuration
     /// </summary>
     private const string ERROR_COULD_NOT_INSTANTIATE_HANDLER = "Could not instantiate excteption handler of type {1} from assembly {0} due to the following error: {2}";
     private const string REASON_DOES_NOT_IMPLEMENT_INTERFACE = "Class does not implement IExceptionHandler";
+    private const string REASON_ASSEMBLY_NOT_FOUND = "Could not load file or assembly '{0}' or one of its dependencies.";
     #endregion
 
     #region Instance Member Fields
@@ -178,7 +180,9 @@ namespace Quatalia.Framework.Logging.Configuration
       }
       catch (Exception error)
       {
-        message = string.Format(ERROR_COULD_NOT_INSTANTIATE_HANDLER, this.AssemblyName, this.TypeName, error.Message);
+        // Mono words a missing assembly differently; the reason keeps the .NET wording.
+        string reason = error is FileNotFoundException ? string.Format(REASON_ASSEMBLY_NOT_FOUND, this.AssemblyName) : error.Message;
+        message = string.Format(ERROR_COULD_NOT_INSTANTIATE_HANDLER, this.AssemblyName, this.TypeName, reason);
         throw new ConfigurationErrorsException(message, error);
       }
 

@@ -204,7 +204,8 @@ namespace Quatalia.Framework.Persistence
 		#region Private Methods
 
 		/// <summary>
-		/// Appends Persist Security Info=true to a non-empty string that does not name the setting.
+		/// Appends Persist Security Info=true to a non-empty string that does not name the setting; a
+		/// malformed string is kept as given, so it fails where a connection is opened.
 		/// </summary>
 		private static string WithSecurityInfo(string connectionString)
 		{
@@ -213,7 +214,14 @@ namespace Quatalia.Framework.Persistence
 				return connectionString;
 			}
 			DbConnectionStringBuilder builder = new DbConnectionStringBuilder();
-			builder.ConnectionString = connectionString;
+			try
+			{
+				builder.ConnectionString = connectionString;
+			}
+			catch (ArgumentException)
+			{
+				return connectionString;
+			}
 			if (builder.ContainsKey(KEY_PERSIST_SECURITY_INFO) || builder.ContainsKey(KEY_PERSIST_SECURITY_INFO_ALT))
 			{
 				return connectionString;
