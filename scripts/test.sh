@@ -10,14 +10,26 @@ mkdir -p "$ROOT/bin/eventlog/Application"
 
 dotnet build Quatalia.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 
+# The test Active Directory domain (Samba AD DC on 127.0.0.1), left running for the next run.
+bash "$ROOT/scripts/samba-ad.sh" || { echo "0 passed, 1 failed"; exit 1; }
+
 cd "$ROOT/bin"
+# The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.
+ADAM_PORT=$((20000 + RANDOM % 20000))
+while (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null; do ADAM_PORT=$((ADAM_PORT + 1)); done
+mono ADAMSecurityService.exe $ADAM_PORT >ADAMSecurityService.log 2>&1 &
+ADAM_PID=$!
+trap 'kill $ADAM_PID 2>/dev/null' EXIT
+sed -i -E "/(ADAM.SecurityService|OrganizationalHierarchyService).URL/ s#http://127\.0\.0\.1:[0-9]+/#http://127.0.0.1:$ADAM_PORT/#g" Quatalia.Framework.Tests.dll.config
+for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && break; sleep 0.2; done
+
 # The SQL Server stand-in (stubs/SqlServer) serves the tests on 127.0.0.1,14333 while they run; the lock
 # keeps test runs of other checkouts on this machine from sharing or stopping it.
 exec 9>/tmp/quatalia-sqlserverstub.lock
 flock -w 900 9
 mono SqlServerStub.exe 14333 > SqlServerStub.log 2>&1 &
 STUB=$!
-trap 'kill $STUB 2>/dev/null' EXIT
+trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
 for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
 rm -f TestResult.xml
 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml
@@ -29,6 +41,17 @@ if [ -f TestResult.xml ]; then
   failed=$((errors + failures)); passed=$((total - failed))
 else
   passed=0; failed=1
+fi
+
+# PowerShellObjectTemplates runs in PowerShell 7 (the dotnet tool, installed by .ci/run into /opt/pwsh).
+PWSH=$(command -v pwsh || echo /opt/pwsh/pwsh)
+ps=$("$PWSH" -NoProfile -File "$ROOT/tests/PowerShell/PowerShellObjectTemplatesTests.ps1" 2>&1)
+echo "$ps"
+line=$(echo "$ps" | grep -E '^[0-9]+ passed, [0-9]+ failed$' | tail -1)
+if [ -n "$line" ]; then
+  passed=$((passed + ${line%% passed*})); f=${line##*, }; failed=$((failed + ${f%% failed}))
+else
+  failed=$((failed + 1))
 fi
 echo "$passed passed, $failed failed"
 [ "$rc" = 0 ] && [ "$failed" = 0 ]
