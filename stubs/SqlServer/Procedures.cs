@@ -109,7 +109,7 @@ namespace Quatalia.Stubs.SqlServer
 
 		/// <summary>
 		/// Inserts a new message (@oid 0 or NULL) or updates the row whose version is @timestamp;
-		/// a changed or missing row is a version conflict.
+		/// a changed row is a version conflict, a missing one returns no row.
 		/// </summary>
 		static void SaveMessage(Call call)
 		{
@@ -122,7 +122,8 @@ namespace Quatalia.Stubs.SqlServer
 			{
 				byte[] version = call.Param("@timestamp") as byte[];
 				row = t.Rows.FirstOrDefault(r => Is(t, r, "OID", oid));
-				if (row == null || version == null || !version.SequenceEqual((byte[])row[t.Ordinal("timestamp")]))
+				if (row == null) return;
+				if (version == null || !version.SequenceEqual((byte[])row[t.Ordinal("timestamp")]))
 					throw new SqlError(ERR_CONTENTION, 16, "Record has been changed by another user: Messages OID = " + oid + ".");
 				call.Update(t, row, "Text", call.Param("@text"));
 			}
