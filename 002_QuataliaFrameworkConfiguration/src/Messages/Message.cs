@@ -9,6 +9,11 @@ namespace Quatalia.Framework.Configuration.Messages
 	[Serializable()]
 	public class Message : PersistentModel
 	{
+		/// <summary>
+		/// The context key under which a MessageNotFoundException holds the oid looked for.
+		/// </summary>
+		public const string CONTEXT_OID = Exceptions.MessageNotFoundException.CONTEXT_OID;
+
 		#region Properties
 
 		public string Text
