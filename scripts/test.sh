@@ -33,12 +33,14 @@ for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && br
 
 # The SQL Server stand-in (stubs/SqlServer) serves the tests on 127.0.0.1,14333 while they run; the lock
 # keeps test runs of other checkouts on this machine from sharing or stopping it.
-exec 9>/tmp/quatalia-sqlserverstub.lock
+exec 9>>/tmp/quatalia-sqlserverstub.lock
+chmod 666 /tmp/quatalia-sqlserverstub.lock 2>/dev/null
 flock -w 900 9
 mono SqlServerStub.exe 14333 > SqlServerStub.log 2>&1 &
 STUB=$!
 trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
 for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
+kill -0 $STUB 2>/dev/null || { echo "SQL Server stand-in did not start:"; cat SqlServerStub.log; }
 rm -f TestResult.xml
 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt
 rc=$?
