@@ -173,19 +173,19 @@ namespace Quatalia.Stubs.SqlServer
 			Call call = NewCall();
 			List<string> order = new List<string>();
 			HashSet<string> output = new HashSet<string>();
-			while (!r.AtEnd)
-			{
-				string param = r.BVarChar();
-				byte status = r.U8();
-				object value = Tds.ReadValue(r);
-				if (param.Length == 0) param = "@" + order.Count;
-				order.Add(param);
-				if ((status & 0x01) != 0) output.Add(param);
-				call.Params[param] = value;
-			}
-			Console.WriteLine("exec " + name + " " + string.Join(", ", order.Select(p => p + "=" + Show(call.Params[p]))));
 			try
 			{
+				while (!r.AtEnd)
+				{
+					string param = r.BVarChar();
+					byte status = r.U8();
+					object value = Tds.ReadValue(r);
+					if (param.Length == 0) param = "@" + order.Count;
+					order.Add(param);
+					if ((status & 0x01) != 0) output.Add(param);
+					call.Params[param] = value;
+				}
+				Console.WriteLine("exec " + name + " " + string.Join(", ", order.Select(p => p + "=" + Show(call.Params[p]))));
 				lock (i_Db.Lock)
 				{
 					if (name == "sp_executesql") Procedures.Batch((string)call.Params[order[0]], call);
