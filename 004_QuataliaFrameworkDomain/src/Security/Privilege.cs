@@ -33,7 +33,8 @@ namespace Quatalia.Framework.Domain.Security
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			// Follows Equals: equal action and context give equal hash codes.
+			return Action.GetHashCode() ^ (Context == null ? 0 : Context.GetHashCode());
 		}
 
 		public bool Equals(Privilege.Actions action, object context)
