@@ -1,7 +1,14 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
+using System.Text;
+using Quatalia.Framework.Domain.Collections;
 using Quatalia.Framework.Domain.Exceptions;
+using Quatalia.Framework.Domain.Text;
+using Quatalia.Framework.Logging;
+using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Rules;
+using Quatalia.Framework.Reports;
 
 namespace Example
 {
@@ -13,7 +20,10 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			RaiseEnterpriseException();
+			LogExceptionToEventLog();
 			RunRule();
+			ExportReport();
+			SortAndFillTemplate();
 			return 0;
 		}
 
@@ -36,6 +46,32 @@ namespace Example
 			}
 		}
 
+		/// <summary>
+		/// Routes Console.Error through ExceptionWriter, which hands a Medium exception to an
+		/// EventLogHandler, then reads the entry back from the Application log.
+		/// </summary>
+		private static void LogExceptionToEventLog()
+		{
+			ExceptionWriter writer = ExceptionWriter.EnableLogging();
+			writer.AddHandler(new EventLogHandler(), Severity.Medium);
+			try
+			{
+				EnterpriseException e = new EnterpriseException("The nightly import stopped.", Severity.Medium);
+				e.AddContextItem("File", "orders.csv");
+				throw e;
+			}
+			catch (EnterpriseException e)
+			{
+				Console.Error.WriteLine(e);
+			}
+			ExceptionWriter.DisableLogging();
+
+			EventLog log = new EventLog("Application");
+			EventLogEntry entry = log.Entries[log.Entries.Count - 1];
+			Console.WriteLine("Event log entry {0} from {1}:", entry.Index, entry.Source);
+			Console.WriteLine(entry.Message);
+		}
+
 		private static void RunRule()
 		{
 			RuleEngine engine = new RuleEngine();
@@ -48,6 +84,37 @@ namespace Example
 				Console.WriteLine("Rule for {0}:", name);
 				engine.RunOn(data, typeof(CaseManagerRule).FullName);
 			}
+		}
+
+		private static void ExportReport()
+		{
+			SalesReport report = new SalesReport();
+			((ComponentOneProvider) report.Provider).ReportLocatorConfigKey = "Example.ReportPath";
+			foreach (ExportFormat format in report.AvailableExportFormats())
+			{
+				byte[] bytes = report.GenerateExportStream(format);
+				Console.WriteLine("Report {0} exported as {1}, {2} bytes:", report.Name, format, bytes.Length);
+				Console.Write(Encoding.UTF8.GetString(bytes));
+			}
+		}
+
+		/// <summary>
+		/// Sorts entries by a property path, then fills a text template from a context.
+		/// </summary>
+		private static void SortAndFillTemplate()
+		{
+			ArrayList orders = new ArrayList();
+			orders.Add(new DictionaryEntry("Cole", 250m));
+			orders.Add(new DictionaryEntry("Abel", 975m));
+			orders.Add(new DictionaryEntry("Bose", 40m));
+			orders.Sort(new Sorter(SortOrder.Descending, "Value"));
+			foreach (DictionaryEntry order in orders) Console.WriteLine("Order of {0}: {1}", order.Key, order.Value);
+
+			Template template = new Template("Shipping note", "Dear <%#name#%>, your order ships on <%#date{MM/dd/yyyy}#%>.");
+			Hashtable context = new Hashtable();
+			context["name"] = ((DictionaryEntry) orders[0]).Key;
+			context["date"] = new DateTime(2026, 12, 24);
+			Console.WriteLine(template.Substitute(context));
 		}
 	}
 

@@ -33,8 +33,7 @@ namespace Quatalia.Framework.Domain.Security
 
 		public override int GetHashCode()
 		{
-			// Follows Equals: equal action and context give equal hash codes.
-			return Action.GetHashCode() ^ (Context == null ? 0 : Context.GetHashCode());
+			return Action.GetHashCode() ^ Context.GetHashCode();
 		}
 
 		public bool Equals(Privilege.Actions action, object context)
