@@ -31,9 +31,18 @@ trap 'kill $ADAM_PID 2>/dev/null' EXIT
 sed -i -E "/(ADAM.SecurityService|OrganizationalHierarchyService).URL/ s#http://127\.0\.0\.1:[0-9]+/#http://127.0.0.1:$ADAM_PORT/#g" Quatalia.Framework.Tests.dll.config
 for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && break; sleep 0.2; done
 
+# The SQL Server stand-in (stubs/SqlServer) serves the tests on 127.0.0.1,14333 while they run; the lock
+# keeps test runs of other checkouts on this machine from sharing or stopping it.
+exec 9>/tmp/quatalia-sqlserverstub.lock
+flock -w 900 9
+mono SqlServerStub.exe 14333 > SqlServerStub.log 2>&1 &
+STUB=$!
+trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
+for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
 rm -f TestResult.xml
 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt
 rc=$?
+kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
 if [ -f TestResult.xml ]; then
   total=$(attr total); errors=$(attr errors); failures=$(attr failures)
