@@ -356,6 +356,7 @@ namespace Quatalia.Framework.ToolFramework.Domain
             try
             {
                 ToolBox = CreateToolBox();
+                SourceDataReader = ToolBox.DataSource;
 
                 // Configure the task thread pool
                 if (ToolConfiguration.Settings.ContainsKey(CONFIG_POOL_SIZE))

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Data;
 using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -14,7 +15,7 @@ namespace Quatalia.Framework.ToolFramework.Domain
 {
 	/// <summary>
 	/// Builds the whole tool from one XML config in the constructor: validation, shared settings,
-	/// optional supplemental, task factory, then visitors, in that order.
+	/// optional data source, optional supplemental, task factory, then visitors, in that order.
 	/// </summary>
 	[Serializable]
 	public class ToolBox
@@ -58,6 +59,7 @@ namespace Quatalia.Framework.ToolFramework.Domain
 		private ITaskFactory i_TaskFactory;
 		private ICollection i_Visitors;
 		private ISupplemental i_Supplemental;
+		private IDataReader i_DataSource;
 		private ValidationEventHandler i_ValidationEvent;
 
 
@@ -113,6 +115,36 @@ namespace Quatalia.Framework.ToolFramework.Domain
 						IVisitor visitor = (IVisitor)toolboxObject;
 						((ArrayList)Visitors).Add( visitor );
 					}
+				}
+			}
+			catch(Exception ex)
+			{
+				throw new EnterpriseException(String.Format(MSG_OBJECT_FAILED_TO_INSTANTIATE, typeName, assemblyName), ex);
+			}
+		}
+
+
+		/// <summary>
+		/// The dataSource element is optional; without it DataSource stays null.
+		/// </summary>
+		protected void CreateDataSource()
+		{
+			string assemblyName = string.Empty;
+			string typeName = string.Empty;
+			object toolboxObject = null;
+
+			try
+			{
+				XmlNode dataSourceRootNode = ConfigXmlDoc.SelectSingleNode( XPATH_QRY_DATASOURCE);
+
+				if( dataSourceRootNode != null )
+				{
+					assemblyName = dataSourceRootNode.Attributes[ATTRIBUTE_NAME_ASSEMBLY_NAME].Value;
+					typeName = dataSourceRootNode.Attributes[ATTRIBUTE_NAME_TYPE_NAME].Value;
+
+					toolboxObject = LoadObjectFrom(assemblyName, typeName);
+
+					DataSource = (IDataReader)toolboxObject;
 				}
 			}
 			catch(Exception ex)
@@ -204,6 +236,13 @@ namespace Quatalia.Framework.ToolFramework.Domain
 		}
 
 
+		public IDataReader DataSource 
+		{
+			get{ return i_DataSource;}
+			set{ i_DataSource = value;}
+		}
+
+
 		/// <summary>
 		/// Seeds the cache with this framework assembly so config entries naming it reuse the
 		/// loaded copy instead of loading a file.
@@ -274,9 +313,7 @@ namespace Quatalia.Framework.ToolFramework.Domain
 				// case, so a path or a name with an extension can match.
 				if(  assemblyName.ToLower().IndexOf(shortName.ToLower()) >= 0 )
 				{
-					// Looks the entry up by the configured name, not by the matched short name, so
-					// unless the two are identical this yields null and the file is loaded.
-					assembly = (Assembly)LoadedAssembliesHash[assemblyName];
+					assembly = (Assembly)LoadedAssembliesHash[shortName];
 					break;
 				}
 			}
@@ -289,12 +326,10 @@ namespace Quatalia.Framework.ToolFramework.Domain
 		{
 			string absoluteFilesSpecification = relativeFileSpecification.Trim();
                         
-			// The pattern is applied to the untrimmed input, so leading spaces make an absolute
-			// path look relative.
-			if(  !RegexAbsoluteSpec.IsMatch(relativeFileSpecification) )
+			if(  !Path.IsPathRooted(absoluteFilesSpecification) )
 			{
 				//Create an absolute file spec from the toolboxAssembly
-				absoluteFilesSpecification = Environment.CurrentDirectory + "\\" + relativeFileSpecification.Trim();
+				absoluteFilesSpecification = Path.Combine(Environment.CurrentDirectory, absoluteFilesSpecification);
 			}
            
 			//Clean house if the filename alone assemblyName was specified (Visual Studio).
@@ -363,7 +398,7 @@ namespace Quatalia.Framework.ToolFramework.Domain
 		protected bool ValidateToolboxConfig(string XMLText)
 		{
 			this.ConfigFileIsValid = true;
-			XmlValidatingReader validatingReader = null;
+			XmlReader validatingReader = null;
 			XmlTextReader xsdReader = null;
 
 			try
@@ -378,13 +413,14 @@ namespace Quatalia.Framework.ToolFramework.Domain
 				xsdReader = new XmlTextReader(xsd);
 				XmlSchema schema = XmlSchema.Read(xsdReader, new ValidationEventHandler(ValidationEvent.Invoke));
 
-				validatingReader = new XmlValidatingReader(XMLText, XmlNodeType.Document, null);
+				XmlReaderSettings readerSettings = new XmlReaderSettings();
 				// A null resolver stops external entities and DTDs from being fetched while
 				// reading.
-				validatingReader.XmlResolver = null;
-				validatingReader.Schemas.Add(schema);
-				validatingReader.ValidationType = ValidationType.Schema;
-				validatingReader.ValidationEventHandler += new ValidationEventHandler(ValidationEvent.Invoke);
+				readerSettings.XmlResolver = null;
+				readerSettings.Schemas.Add(schema);
+				readerSettings.ValidationType = ValidationType.Schema;
+				readerSettings.ValidationEventHandler += new ValidationEventHandler(ValidationEvent.Invoke);
+				validatingReader = XmlReader.Create(new StringReader(XMLText), readerSettings);
 
 				while(validatingReader.Read());
 			}
@@ -448,6 +484,7 @@ namespace Quatalia.Framework.ToolFramework.Domain
 				{
 					ConfigXmlDoc = XmlDocumentFrom(fileText);
 					LoadSettings();
+					CreateDataSource();
 					CreateSupplemental();
 					CreateTaskFactory();
 					CreateVisitors();
