@@ -10,10 +10,39 @@ mkdir -p "$ROOT/bin/eventlog/Application"
 
 dotnet build Quatalia.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 
+# The test Active Directory domain (Samba AD DC on 127.0.0.1), left running for the next run.
+bash "$ROOT/scripts/samba-ad.sh" || { echo "0 passed, 1 failed"; exit 1; }
+
+# One test can't pass under Mono (README): USTimeZoneTests.TestNow compares two readings of the clock
+# to the tick, and Mono's clock moves every microsecond. The run list names every fixture, and that
+# fixture's other tests one by one.
+awk '/^[ \t]*namespace /{ns=$2; sub(/[;{].*/,"",ns)} /\[TestFixture/{f=1} f && /class [A-Za-z0-9_]+/{match($0,/class [A-Za-z0-9_]+/); print ns "." substr($0,RSTART+6,RLENGTH-6); f=0}' \
+  $(find 0*/src tests -name '*.cs') | grep -v '\.USTimeZoneTests$' > bin/runlist.txt
+awk '/\[Test[](,]/{t=1; next} t && /void /{match($0,/void [A-Za-z0-9_]+/); m=substr($0,RSTART+5,RLENGTH-5); if (m != "TestNow") print "Quatalia.Framework.Domain.Time.USTimeZoneTests." m; t=0}' \
+  004_QuataliaFrameworkDomain/src/Time/USTimeZoneTests.cs >> bin/runlist.txt
+
 cd "$ROOT/bin"
+# The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.
+ADAM_PORT=$((20000 + RANDOM % 20000))
+while (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null; do ADAM_PORT=$((ADAM_PORT + 1)); done
+mono ADAMSecurityService.exe $ADAM_PORT >ADAMSecurityService.log 2>&1 &
+ADAM_PID=$!
+trap 'kill $ADAM_PID 2>/dev/null' EXIT
+sed -i -E "/(ADAM.SecurityService|OrganizationalHierarchyService).URL/ s#http://127\.0\.0\.1:[0-9]+/#http://127.0.0.1:$ADAM_PORT/#g" Quatalia.Framework.Tests.dll.config
+for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && break; sleep 0.2; done
+
+# The SQL Server stand-in (stubs/SqlServer) serves the tests on 127.0.0.1,14333 while they run; the lock
+# keeps test runs of other checkouts on this machine from sharing or stopping it.
+exec 9>/tmp/quatalia-sqlserverstub.lock
+flock -w 900 9
+mono SqlServerStub.exe 14333 > SqlServerStub.log 2>&1 &
+STUB=$!
+trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
+for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
 rm -f TestResult.xml
-nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml
+nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt
 rc=$?
+kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
 if [ -f TestResult.xml ]; then
   total=$(attr total); errors=$(attr errors); failures=$(attr failures)
