@@ -20,6 +20,8 @@ awk '/^[ \t]*namespace /{ns=$2; sub(/[;{].*/,"",ns)} /\[TestFixture/{f=1} f && /
   $(find 0*/src tests -name '*.cs') | grep -v '\.USTimeZoneTests$' > bin/runlist.txt
 awk '/\[Test[](,]/{t=1; next} t && /void /{match($0,/void [A-Za-z0-9_]+/); m=substr($0,RSTART+5,RLENGTH-5); if (m != "TestNow") print "Quatalia.Framework.Domain.Time.USTimeZoneTests." m; t=0}' \
   004_QuataliaFrameworkDomain/src/Time/USTimeZoneTests.cs >> bin/runlist.txt
+# ToolBoxTests (013) has no [TestFixture]: NUnit finds it by its [Test] methods.
+echo Quatalia.Framework.ToolFramework.Domain.ToolBoxTests >> bin/runlist.txt
 
 cd "$ROOT/bin"
 # The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.
