@@ -15,7 +15,6 @@ namespace Quatalia.Stubs.SqlServer
 		readonly Database i_Db;
 		Transaction i_Txn;
 		bool i_NoCount;
-		string i_User;
 
 		public Session(TcpClient client, Database db)
 		{
@@ -121,7 +120,6 @@ namespace Quatalia.Stubs.SqlServer
 				Tds.Done(w, Tds.DONE, Tds.DONE_ERROR, 0, 0);
 				return false;
 			}
-			i_User = user;
 			Tds.EnvChange(w, 1, i_Db.Name, "master");
 			Tds.EnvChange(w, 2, "us_english", "");
 			Tds.EnvChange(w, 7, Tds.COLLATION, new byte[0]);

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using System.IO;
-using System.Net.Sockets;
 using System.Text;
 
 namespace Quatalia.Stubs.SqlServer
