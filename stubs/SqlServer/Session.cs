@@ -15,7 +15,6 @@ namespace Quatalia.Stubs.SqlServer
 		readonly Database i_Db;
 		Transaction i_Txn;
 		bool i_NoCount;
-		string i_User;
 
 		public Session(TcpClient client, Database db)
 		{
@@ -121,7 +120,6 @@ namespace Quatalia.Stubs.SqlServer
 				Tds.Done(w, Tds.DONE, Tds.DONE_ERROR, 0, 0);
 				return false;
 			}
-			i_User = user;
 			Tds.EnvChange(w, 1, i_Db.Name, "master");
 			Tds.EnvChange(w, 2, "us_english", "");
 			Tds.EnvChange(w, 7, Tds.COLLATION, new byte[0]);
@@ -173,19 +171,19 @@ namespace Quatalia.Stubs.SqlServer
 			Call call = NewCall();
 			List<string> order = new List<string>();
 			HashSet<string> output = new HashSet<string>();
-			while (!r.AtEnd)
-			{
-				string param = r.BVarChar();
-				byte status = r.U8();
-				object value = Tds.ReadValue(r);
-				if (param.Length == 0) param = "@" + order.Count;
-				order.Add(param);
-				if ((status & 0x01) != 0) output.Add(param);
-				call.Params[param] = value;
-			}
-			Console.WriteLine("exec " + name + " " + string.Join(", ", order.Select(p => p + "=" + Show(call.Params[p]))));
 			try
 			{
+				while (!r.AtEnd)
+				{
+					string param = r.BVarChar();
+					byte status = r.U8();
+					object value = Tds.ReadValue(r);
+					if (param.Length == 0) param = "@" + order.Count;
+					order.Add(param);
+					if ((status & 0x01) != 0) output.Add(param);
+					call.Params[param] = value;
+				}
+				Console.WriteLine("exec " + name + " " + string.Join(", ", order.Select(p => p + "=" + Show(call.Params[p]))));
 				lock (i_Db.Lock)
 				{
 					if (name == "sp_executesql") Procedures.Batch((string)call.Params[order[0]], call);
