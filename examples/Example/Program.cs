@@ -24,6 +24,7 @@ namespace Example
 			RunRule();
 			ExportReport();
 			SortAndFillTemplate();
+			if (args.Length > 0 && args[0] == "sql") LogExceptionToDatabase();
 			return 0;
 		}
 
@@ -44,6 +45,39 @@ namespace Example
 				Console.WriteLine("Assembly:  {0}", e.AssemblyName);
 				foreach (DictionaryEntry entry in e.Context) Console.WriteLine("Context:   {0} = {1}", entry.Key, entry.Value);
 			}
+		}
+
+		/// <summary>
+		/// Needs the SQL Server stand-in: records the application's startup and context, logs an
+		/// exception written to Console.Error to the database, reads it back by id and by date range,
+		/// and records the shutdown.
+		/// </summary>
+		private static void LogExceptionToDatabase()
+		{
+			ApplicationLogService service = ApplicationLogService.Service;
+			long instance = service.RegisterApplicationStartup("Example", "1.0", "sql");
+			service.SetApplicationContext(instance, "User", Environment.UserName);
+			Console.WriteLine("Application instance {0} started", instance);
+
+			SQLLogHandler handler = new SQLLogHandler();
+			ExceptionWriter.EnableLogging().AddHandler(handler, Severity.Medium);
+			EnterpriseException e = new EnterpriseException("The invoice run failed.", Severity.Medium);
+			e.AddContextItem("Invoice", "2026-117");
+			try { throw e; }
+			catch (EnterpriseException caught) { Console.Error.WriteLine(caught); }
+			ExceptionWriter.DisableLogging();
+			long id = long.Parse(e.Context["Exception.OID"].ToString());
+
+			ExceptionReader reader = ExceptionReader.EnableLogReading();
+			reader.AddHandler(handler);
+			foreach (EnterpriseException read in reader.Read(new ExceptionIDSearchCriteria(id)))
+			{
+				Console.WriteLine("Logged exception {0}: {1}, Invoice={2}", id, read.Message, read.Context["Invoice"]);
+			}
+			Console.WriteLine("Exceptions logged today: {0}", reader.Read(new ExceptionDateRangeSearchCriteria(DateTime.Today, DateTime.Today.AddDays(1))).Count);
+
+			service.RegisterApplicationShutdown(instance);
+			Console.WriteLine("Application instance {0} shut down", instance);
 		}
 
 		/// <summary>
