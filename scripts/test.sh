@@ -15,13 +15,11 @@ bash "$ROOT/scripts/samba-ad.sh" || { echo "0 passed, 1 failed"; exit 1; }
 
 # One test can't pass under Mono (README): USTimeZoneTests.TestNow compares two readings of the clock
 # to the tick, and Mono's clock moves every microsecond. The run list names every fixture, and that
-# fixture's other tests one by one.
-awk '/^[ \t]*namespace /{ns=$2; sub(/[;{].*/,"",ns)} /\[TestFixture/{f=1} f && /class [A-Za-z0-9_]+/{match($0,/class [A-Za-z0-9_]+/); print ns "." substr($0,RSTART+6,RLENGTH-6); f=0}' \
+# fixture's other tests one by one (every class of the test files: NUnit skips names that hold no test).
+awk '/^[ \t]*namespace /{ns=$2; sub(/[;{].*/,"",ns)} /class [A-Za-z0-9_]+/{match($0,/class [A-Za-z0-9_]+/); print ns "." substr($0,RSTART+6,RLENGTH-6)}' \
   $(find 0*/src tests -name '*.cs') | grep -v '\.USTimeZoneTests$' > bin/runlist.txt
 awk '/\[Test[](,]/{t=1; next} t && /void /{match($0,/void [A-Za-z0-9_]+/); m=substr($0,RSTART+5,RLENGTH-5); if (m != "TestNow") print "Quatalia.Framework.Domain.Time.USTimeZoneTests." m; t=0}' \
   004_QuataliaFrameworkDomain/src/Time/USTimeZoneTests.cs >> bin/runlist.txt
-# ToolBoxTests (013) has no [TestFixture]: NUnit finds it by its [Test] methods.
-echo Quatalia.Framework.ToolFramework.Domain.ToolBoxTests >> bin/runlist.txt
 
 cd "$ROOT/bin"
 # The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.
@@ -44,7 +42,8 @@ trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
 for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
 kill -0 $STUB 2>/dev/null || { echo "SQL Server stand-in did not start:"; cat SqlServerStub.log; }
 rm -f TestResult.xml
-nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt
+# A test that hangs fails after ten minutes, and the whole run ends after forty.
+timeout 2400 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt -timeout=600000
 rc=$?
 kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
