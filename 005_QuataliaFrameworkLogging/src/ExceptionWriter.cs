@@ -100,12 +100,11 @@ namespace Quatalia.Framework.Logging
 
 		public void AddHandler(IExceptionHandler handler, Severity severity)
 		{
-			Severity key = LoggingSeverityFor(severity);
-			if (!Handlers.ContainsKey(key))
+			if (!Handlers.ContainsKey(severity))
 			{
-				Handlers[key] = new ArrayList();
+				Handlers[severity] = new ArrayList();
 			}
-			((ArrayList)Handlers[key]).Add(handler);
+			((ArrayList)Handlers[severity]).Add(handler);
 		}
 
 		/// <summary>
@@ -113,7 +112,7 @@ namespace Quatalia.Framework.Logging
 		/// </summary>
 		public ArrayList HandlersFor(Severity severity)
 		{
-			ArrayList handlers = Handlers[LoggingSeverityFor(severity)] as ArrayList;
+			ArrayList handlers = Handlers[severity] as ArrayList;
 			return handlers == null ? new ArrayList() : (ArrayList)handlers.Clone();
 		}
 
@@ -124,7 +123,7 @@ namespace Quatalia.Framework.Logging
 
 		public void ClearHandlersMatching(Severity severity)
 		{
-			Handlers.Remove(LoggingSeverityFor(severity));
+			Handlers.Remove(severity);
 		}
 
 		#endregion
@@ -223,7 +222,7 @@ namespace Quatalia.Framework.Logging
 				Handle(handler, enterpriseException, null, failures);
 			}
 
-			foreach (ExceptionHandlerSpecification specification in Configuration.HandlerSpecificationsMatching(LoggingSeverityFor(enterpriseException.Severity)))
+			foreach (ExceptionHandlerSpecification specification in Configuration.HandlerSpecificationsMatching(enterpriseException.Severity))
 			{
 				IExceptionHandler handler = null;
 				try
@@ -253,25 +252,6 @@ namespace Quatalia.Framework.Logging
 			catch (Exception error)
 			{
 				failures[String.Format(FORMAT_FAILED_HANDLER, handler.GetType().FullName, failures.Count)] = error.Message;
-			}
-		}
-
-		/// <summary>
-		/// Handlers are filed under the logging severities, Unknown to Critical, which the
-		/// configuration section maps handlers to; the five original severities, and None (taken
-		/// as the default, Low), are filed under the nearest of them.
-		/// </summary>
-		private static Severity LoggingSeverityFor(Severity severity)
-		{
-			switch (severity)
-			{
-				case Severity.Ignore: return Severity.Information;
-				case Severity.None:
-				case Severity.Low: return Severity.Warning;
-				case Severity.Medium: return Severity.Error;
-				case Severity.High: return Severity.Critical;
-				case Severity.Catastrophic: return Severity.Fatal;
-				default: return severity;
 			}
 		}
 

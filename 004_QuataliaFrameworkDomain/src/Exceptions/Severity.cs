@@ -30,25 +30,25 @@ namespace Quatalia.Framework.Domain.Exceptions
 	/// </remarks>
 	public enum Severity
 	{
+		// The names the other parts use lie around the five. Unknown to Critical stay contiguous,
+		// because the exception logging configuration reads its handlers by looping over that range.
+		Unknown = -6,
+		Undefined = -5,
+		Debug = -4,
+		Info = -3,
+		Information = -2,
+		Informational = -1,
 		/// <summary>
 		/// The values rise with severity, so handlers can compare them numerically. For example,
 		/// severity &gt;= High means corrective action is needed before execution continues.
 		/// </summary>
 		Ignore = 0,
 		Low = 1,
+		// No severity given: the default, Low.
+		None = Low,
 		Medium = 2,
 		High = 3,
 		Catastrophic = 4,
-
-		// The names the other parts use. Unknown to Critical stay contiguous, because the
-		// exception logging configuration reads its handlers by looping over that range.
-		None,
-		Unknown,
-		Undefined,
-		Debug,
-		Info,
-		Information,
-		Informational,
 		Warning,
 		Error,
 		Major,
