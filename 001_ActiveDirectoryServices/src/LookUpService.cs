@@ -10,7 +10,7 @@ using Quatalia.Framework.Domain.Parties;
 namespace ActiveDirectoryServices
 {
 	[Serializable]
-	public class LookUpService : AbstractActiveDirectoryService
+	public class LookUpService : AbstractActiveDirectoryService, ILookUpService
 	{
 		#region Properties & Member Variables
 
@@ -243,6 +243,19 @@ namespace ActiveDirectoryServices
 			}
 
 			return users;
+		}
+
+		/// <summary>
+		/// A LookUpService holds one server, so searching the PDC searches that server.
+		/// </summary>
+		public SearchResult SearchDirectoryForAUser( string searchLocation, string attribute, string data, bool searchPDC )
+		{
+			return SearchDirectoryForAUser( searchLocation, attribute, data );
+		}
+
+		public List<SearchResult> SearchDirectoryForUsers( string searchLocation, string attribute, string data, bool searchPDC )
+		{
+			return SearchDirectoryForUsers( searchLocation, attribute, data );
 		}
 
 		public bool DoesOrganizationalUnitExists( string name, string searchLocation )

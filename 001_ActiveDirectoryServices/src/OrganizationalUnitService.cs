@@ -6,7 +6,7 @@ using ActiveDirectoryServices.Exceptions;
 namespace ActiveDirectoryServices
 {
     [Serializable()]
-	public class OrganizationalUnitService : AbstractActiveDirectoryService
+	public class OrganizationalUnitService : AbstractActiveDirectoryService, IOrganizationalUnitService
 	{
         #region FORMAT
 
@@ -45,6 +45,8 @@ namespace ActiveDirectoryServices
                     DirectoryEntry organizationalUnitObject = parentDirectoryEntryObject.Children.Add(string.Format(FORMAT_CN, this.PrepareCN(name)), SCHEMA_CLASS_NAME);
                     using (organizationalUnitObject)
                     {
+                        // Mono's Children.Add ignores the schema class name, so it is set as well.
+                        organizationalUnitObject.Properties["objectClass"].Value = SCHEMA_CLASS_NAME;
                         // The new entry exists only in memory until this commit, and nothing is
                         // written to the directory before it.
                         organizationalUnitObject.CommitChanges();

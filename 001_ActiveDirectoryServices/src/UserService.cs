@@ -15,7 +15,7 @@ namespace ActiveDirectoryServices
     /// property. Write operations bind with the service account credentials held by the base class.
     /// </summary>
     [Serializable]
-    public class UserService : AbstractActiveDirectoryService
+    public class UserService : AbstractActiveDirectoryService, IUserService
     {
         #region Constants
 
@@ -25,6 +25,11 @@ namespace ActiveDirectoryServices
         private const string SET_PASSWORD_ATTRIBUTE = "SetPassword";
         private const string CHANGE_PASSWORD_ATTRIBUTE = "ChangePassword";
         private const string USER_ACCOUNT_CONTROL_ATTRIBUTE = "userAccountControl";
+        private const string ACCOUNT_EXPIRES_ATTRIBUTE = "accountExpires";
+        private const string PASSWORD_LAST_SET_ATTRIBUTE = "pwdLastSet";
+        private const string BAD_PASSWORD_COUNT_ATTRIBUTE = "badPwdCount";
+        private const string LOCKOUT_TIME_ATTRIBUTE = "lockoutTime";
+        private const long NEVER = long.MaxValue;
         
         private const string ERROR_MESSAGE_USER_NOT_FOUND =
             "User was not found!";
@@ -67,35 +72,10 @@ namespace ActiveDirectoryServices
 
         #endregion
 
-        #region Flags
 
-        //http://msdn.microsoft.com/en-us/library/ms680832(VS.85).aspx
-        [Flags]
-        public enum AdsUserFlags
-        {
-            Script = 0x0001,
-            AccountDisabled = 0x0002,
-            HomeDirectoryRequired = 0x0008,
-            AccountLockedOut = 0x0010, 
-            PasswordNotRequired = 0x0020, 
-            PasswordCannotChange = 0x0040,
-            EncryptedTextPasswordAllowed = 0x0080, 
-            TempDuplicateAccount = 0x0100, 
-            NormalAccount = 0x0200, 
-            InterDomainTrustAccount = 0x0800,
-            WorkstationTrustAccount = 0x1000, 
-            ServerTrustAccount = 0x2000, 
-            PasswordDoesNotExpire = 0x10000,
-            MnsLogonAccount = 0x20000,
-            SmartCardRequired = 0x40000, 
-            TrustedForDelegation = 0x80000, 
-            AccountNotDelegated = 0x100000, 
-            UseDesKeyOnly = 0x200000,
-            DontRequirePreauth = 0x400000,
-            PasswordExpired = 0x800000,
-            TrustedToAuthenticateForDelegation = 0x1000000,
-            NoAuthDataRequired = 0x2000000
-        }
+        #region Member Variables
+
+        private ActiveDirectoryConnectionStrings i_ConnectionStrings;
 
         #endregion
 
@@ -107,6 +87,16 @@ namespace ActiveDirectoryServices
         /// </summary>
         public UserService(string connnectionString) : base(connnectionString){}
         public UserService(string domainName, string activeDirectoryUserName, string password) : base(domainName, activeDirectoryUserName, password){}
+
+        /// <summary>
+        /// Several servers of one domain: the first in failover order is the service's own; the
+        /// PDC and failover order serve FindUserEntryWith.
+        /// </summary>
+        public UserService(List<string> connnectionStrings)
+            : base(new ActiveDirectoryConnectionStrings(connnectionStrings).FailoverConnectionStrings.Keys[0].ConnectionString)
+        {
+            i_ConnectionStrings = new ActiveDirectoryConnectionStrings(connnectionStrings);
+        }
         
         #endregion
 
@@ -247,14 +237,14 @@ namespace ActiveDirectoryServices
                     try
                     {
                         AdsUserFlags userFlags =
-                            (AdsUserFlags)userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value;
+                            (AdsUserFlags)Convert.ToInt32(userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value);
                         // XOR toggles the bit, so it clears PasswordNotRequired only because the
                         // check above found the bit set. Without that guard, calling this on an
                         // account that already requires a password would turn the requirement off.
                         // Example: 0x0220 ^ 0x0020 = 0x0200.
                         userFlags ^= AdsUserFlags.PasswordNotRequired;
 
-                        userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = userFlags;
+                        userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = ((int)userFlags).ToString();
                         userEntry.CommitChanges();
                     }
                     catch (Exception e)
@@ -301,14 +291,14 @@ namespace ActiveDirectoryServices
                 if (!IsAccountEnabledFor(userEntry))
                 {
                     AdsUserFlags userFlags =
-                        (AdsUserFlags)userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value;
+                        (AdsUserFlags)Convert.ToInt32(userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value);
 
                     // XOR clears AccountDisabled only because this branch runs when the bit is
                     // set. Outside the guard it would disable an enabled account. Example: 0x0202
                     // ^ 0x0002 = 0x0200.
                     userFlags ^= AdsUserFlags.AccountDisabled;
 
-                    userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = userFlags;
+                    userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = ((int)userFlags).ToString();
                     userEntry.CommitChanges();
                 }
             }
@@ -341,12 +331,12 @@ namespace ActiveDirectoryServices
                 if (IsAccountEnabledFor(userEntry))
                 {
                     AdsUserFlags userFlags =
-                        (AdsUserFlags)userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value;
+                        (AdsUserFlags)Convert.ToInt32(userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value);
                     // OR sets the bit and leaves every other flag as it was. Example: 0x0200 |
                     // 0x0002 = 0x0202.
                     AdsUserFlags newUserFlags = userFlags | AdsUserFlags.AccountDisabled;
 
-                    userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = newUserFlags;
+                    userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = ((int)newUserFlags).ToString();
                     userEntry.CommitChanges();
                 }
             }
@@ -390,6 +380,8 @@ namespace ActiveDirectoryServices
 
                 using (newUser)
                 {
+                    // Mono's Children.Add ignores the schema class name, so it is set as well.
+                    newUser.Properties["objectClass"].Value = USER_SCHEMA_CLASS_NAME;
                     SetUserProfileProperties(newUser, user);
                     SetUserDynamicProfileProperties(newUser, user);
                     SetUserPhoneProperties(newUser, user);
@@ -398,12 +390,15 @@ namespace ActiveDirectoryServices
                     // Commit must come before the reads below, because the distinguished name and
                     // GUID only exist once the directory has stored the object.
                     newUser.CommitChanges();
+                    newUser.RefreshCache();
 
                     user.DistinguishedName = AttributeValueFor(
                         newUser, ActiveDirectoryConfigurationHandler.DistinguishedName);
                     // "D" gives the hyphenated 36-character form, for example
-                    // xxxxxxxx-xxxx-xxxx-xxxx-xxxxxxxxxxxx.
-                    user.GUID = newUser.Guid.ToString("D");
+                    // xxxxxxxx-xxxx-xxxx-xxxx-xxxxxxxxxxxx. Mono has no DirectoryEntry.Guid and
+                    // hands binary values back as text, so there the GUID stays unset.
+                    byte[] guid = newUser.Properties[ActiveDirectoryConfigurationHandler.Guid].Value as byte[];
+                    user.GUID = guid == null ? null : new Guid(guid).ToString("D");
                 }
             }
             catch (Exception e)
@@ -635,7 +630,271 @@ namespace ActiveDirectoryServices
         }
         #endregion
 
+        #region Account Options
+
+        public bool IsPasswordCannotChangeSetFor(ActiveDirectoryUser user)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                return IsPasswordCannotChangeSetFor(userEntry);
+            }
+        }
+
+        public bool IsPasswordDoesNotExpireSetFor(ActiveDirectoryUser user)
+        {
+            return (AccountControlAttributeFor(user) & AdsUserFlags.PasswordDoesNotExpire) == AdsUserFlags.PasswordDoesNotExpire;
+        }
+
+        public bool SetPasswordCannotChangeFor(ActiveDirectoryUser user)
+        {
+            return SetAccountControlFlagFor(user, AdsUserFlags.PasswordCannotChange, true);
+        }
+
+        public bool SetPasswordDoesNotExpireFor(ActiveDirectoryUser user)
+        {
+            return SetAccountControlFlagFor(user, AdsUserFlags.PasswordDoesNotExpire, true);
+        }
+
+        public bool UnSetPasswordDoesNotExpireFor(ActiveDirectoryUser user)
+        {
+            return SetAccountControlFlagFor(user, AdsUserFlags.PasswordDoesNotExpire, false);
+        }
+
+        public AdsUserFlags AccountControlAttributeFor(ActiveDirectoryUser user)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                return AccountControlAttributeFor(userEntry);
+            }
+        }
+
+        public DateTime? AccountExpirationFor(ActiveDirectoryUser user)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                return AccountExpirationFor(userEntry);
+            }
+        }
+
+        public DateTime? PasswordExpirationDateFor(ActiveDirectoryUser user)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                return PasswordExpirationDateFor(userEntry);
+            }
+        }
+
+        public int BadPasswordCountFor(ActiveDirectoryUser user)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                return BadPasswordCountFor(userEntry);
+            }
+        }
+
+        public bool IsAccountExpirationSetFor(ActiveDirectoryUser user)
+        {
+            return AccountExpirationFor(user) != null;
+        }
+
+        public bool IsAccountLockedFor(ActiveDirectoryUser user)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                return IsAccountLockedFor(userEntry);
+            }
+        }
+
+        public bool SetAccoutExpirationFor(ActiveDirectoryUser user, DateTime accExp)
+        {
+            return SetAccountAttributeFor(user, ACCOUNT_EXPIRES_ATTRIBUTE, accExp.ToFileTimeUtc());
+        }
+
+        public bool UnSetAccoutExpirationFor(ActiveDirectoryUser user)
+        {
+            return SetAccountAttributeFor(user, ACCOUNT_EXPIRES_ATTRIBUTE, NEVER);
+        }
+
+        /// <summary>
+        /// Clearing the lockout time unlocks the account.
+        /// </summary>
+        public bool UnLockAccountFor(ActiveDirectoryUser user)
+        {
+            return SetAccountAttributeFor(user, LOCKOUT_TIME_ATTRIBUTE, 0);
+        }
+
+        public ActiveDirectoryAccountOptions AccountOptionsWith(string userPrimaryKeyValue, bool searchPDC)
+        {
+            return new ActiveDirectoryAccountOptions(userPrimaryKeyValue, searchPDC, this);
+        }
+
+        /// <summary>
+        /// Searches the PDC first when asked and there is one (going on to the failover servers only
+        /// when its Failover PDC Call is set), else the servers in failover order; the first server
+        /// that answers decides. Throws ObjectNotFoundException when no user has the value.
+        /// </summary>
+        public DirectoryEntry FindUserEntryWith(string primaryKeyValue, bool searchPDC)
+        {
+            Exception lastError = null;
+            foreach (string connectionString in ConnectionStringsToSearch(searchPDC))
+            {
+                SearchResult result;
+                try
+                {
+                    LookUpService lookupService = new LookUpService(connectionString);
+                    result = lookupService.SearchDirectoryForAUser(
+                        lookupService.DefaultNamingContext, ActiveDirectoryUserConfigurationHandler.ActiveDirectoryAttribute, primaryKeyValue, searchPDC);
+                }
+                catch (MultipleObjectsFoundException)
+                {
+                    throw;
+                }
+                catch (Exception e)
+                {
+                    lastError = e;
+                    continue;
+                }
+                if (result == null) break;
+                return result.GetDirectoryEntry();
+            }
+
+            ObjectNotFoundException exception = new ObjectNotFoundException(ERROR_MESSAGE_USER_NOT_FOUND, lastError);
+            exception.AddContextItem("Config Entry: ActiveDirectoryAttribute", ActiveDirectoryUserConfigurationHandler.ActiveDirectoryAttribute);
+            exception.AddContextItem("searchData", primaryKeyValue);
+            throw exception;
+        }
+
+        /// <summary>
+        /// Never-expiring accounts (0 or the largest value) give null.
+        /// </summary>
+        public DateTime? AccountExpirationFor(DirectoryEntry userEntry)
+        {
+            long value = LargeIntegerValueOf(userEntry, ACCOUNT_EXPIRES_ATTRIBUTE);
+            if (value == 0 || value == NEVER) return null;
+            return DateTime.FromFileTimeUtc(value);
+        }
+
+        /// <summary>
+        /// The last password change plus the domain's maximum password age; null when the password
+        /// never expires (flag set, or no maximum age in the domain).
+        /// </summary>
+        public DateTime? PasswordExpirationDateFor(DirectoryEntry userEntry)
+        {
+            if ((AccountControlAttributeFor(userEntry) & AdsUserFlags.PasswordDoesNotExpire) == AdsUserFlags.PasswordDoesNotExpire) return null;
+            TimeSpan maxPasswordAge = new DomainPolicy(ConnectionString).MaxPasswordAge;
+            if (maxPasswordAge == TimeSpan.Zero) return null;
+            return DateTime.FromFileTimeUtc(LargeIntegerValueOf(userEntry, PASSWORD_LAST_SET_ATTRIBUTE)).Add(maxPasswordAge);
+        }
+
+        public int BadPasswordCountFor(DirectoryEntry userEntry)
+        {
+            return Convert.ToInt32(userEntry.Properties[BAD_PASSWORD_COUNT_ATTRIBUTE].Value);
+        }
+
+        /// <summary>
+        /// A directory keeps the time of a lockout until it is cleared.
+        /// </summary>
+        public bool IsAccountLockedFor(DirectoryEntry userEntry)
+        {
+            return LargeIntegerValueOf(userEntry, LOCKOUT_TIME_ATTRIBUTE) != 0;
+        }
+
+        public bool IsPasswordCannotChangeSetFor(DirectoryEntry userEntry)
+        {
+            return (AccountControlAttributeFor(userEntry) & AdsUserFlags.PasswordCannotChange) == AdsUserFlags.PasswordCannotChange;
+        }
+
+        public AdsUserFlags AccountControlAttributeFor(DirectoryEntry userEntry)
+        {
+            return GetAccountControlAttribute(userEntry);
+        }
+
+        #endregion
+
         #region Helpers
+
+        /// <summary>
+        /// Sets or clears one userAccountControl flag.
+        /// </summary>
+        private bool SetAccountControlFlagFor(ActiveDirectoryUser user, AdsUserFlags flag, bool set)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                AdsUserFlags userFlags = GetAccountControlAttribute(userEntry);
+                userFlags = set ? userFlags | flag : userFlags & ~flag;
+                try
+                {
+                    userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value = ((int)userFlags).ToString();
+                    userEntry.CommitChanges();
+                }
+                catch (Exception e)
+                {
+                    Exceptions.UserAccountPropertyException exception = new Exceptions.UserAccountPropertyException(ERROR_MESSAGE_USER_NOT_UPDATED, e);
+                    exception.AddContextItem(USER_SCHEMA_CLASS_NAME, user.ToString());
+                    throw exception;
+                }
+            }
+            return true;
+        }
+
+        private bool SetAccountAttributeFor(ActiveDirectoryUser user, string attribute, long value)
+        {
+            using (DirectoryEntry userEntry = Find(user))
+            {
+                try
+                {
+                    userEntry.Properties[attribute].Value = value.ToString();
+                    userEntry.CommitChanges();
+                }
+                catch (Exception e)
+                {
+                    Exceptions.UserAccountPropertyException exception = new Exceptions.UserAccountPropertyException(ERROR_MESSAGE_USER_NOT_UPDATED, e);
+                    exception.AddContextItem(USER_SCHEMA_CLASS_NAME, user.ToString());
+                    throw exception;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A large integer attribute: Mono hands back a string, Windows an IADsLargeInteger (high
+        /// and low parts). A missing attribute is 0.
+        /// </summary>
+        private long LargeIntegerValueOf(DirectoryEntry userEntry, string attribute)
+        {
+            object value = userEntry.Properties[attribute].Value;
+            if (value == null) return 0;
+            if (value is string || value is long || value is int) return Convert.ToInt64(value);
+            System.Reflection.BindingFlags getProperty = System.Reflection.BindingFlags.GetProperty;
+            long high = (int)value.GetType().InvokeMember("HighPart", getProperty, null, value, null);
+            long low = (int)value.GetType().InvokeMember("LowPart", getProperty, null, value, null);
+            return (high << 32) + (uint)low;
+        }
+
+        /// <summary>
+        /// The connection strings FindUserEntryWith tries, in order.
+        /// </summary>
+        private List<string> ConnectionStringsToSearch(bool searchPDC)
+        {
+            List<string> result = new List<string>();
+            if (i_ConnectionStrings == null)
+            {
+                result.Add(ConnectionString);
+                return result;
+            }
+
+            ActiveDirectoryConnectionString pdc = i_ConnectionStrings.PDC;
+            if (searchPDC && pdc != null)
+            {
+                result.Add(pdc.ConnectionString);
+                if (!pdc.FailoverPDCCall) return result;
+            }
+            foreach (ActiveDirectoryConnectionString connectionString in i_ConnectionStrings.FailoverConnectionStrings.Keys)
+            {
+                if (!result.Contains(connectionString.ConnectionString)) result.Add(connectionString.ConnectionString);
+            }
+            return result;
+        }
 
         private void SetUserProperty(
             DirectoryEntry       user,
@@ -862,9 +1121,9 @@ namespace ActiveDirectoryServices
         {
             try
             {
-                // The cast fails when the attribute is absent or not an int. That failure is
-                // reported as UserAccountPropertyException, not as a cast error.
-                return (AdsUserFlags)userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value;
+                // Windows hands back an int and Mono a string; a value that is not a number is
+                // reported as UserAccountPropertyException, not as a conversion error.
+                return (AdsUserFlags)Convert.ToInt32(userEntry.Properties[USER_ACCOUNT_CONTROL_ATTRIBUTE].Value);
             }
             catch (Exception e)
             {
