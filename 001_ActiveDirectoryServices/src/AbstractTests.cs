@@ -24,7 +24,7 @@ namespace ActiveDirectoryServices
         protected const string TRIAD_CONNECTION_STRING = "Domain Name=testsecond.example";
         protected const string TRIAD_ROOT = "DC=testsecond,DC=example";
 
-        protected const string DEV_QUAVIZO_CONNECTION_STRING = "Domain Name=dc01.devthird.example;User Name=devthird\\test.admin;Password=<password>;Authentication Type=Secure";
+        protected static readonly string DEV_QUAVIZO_CONNECTION_STRING = System.Configuration.ConfigurationManager.AppSettings["ActiveDirectoryConnectionString"];
         protected const string DEV_QUAVIZO_DNC="DC=devthird,DC=example";
 
         #endregion

@@ -1,7 +1,6 @@
 using System;
 // NUnit Namespaces
 using NUnit.Framework;
-using NUnit.Framework.SyntaxHelpers;
 
 namespace ActiveDirectoryServices 
 {
@@ -18,7 +17,7 @@ namespace ActiveDirectoryServices
 		/// they pass only while its policy matches the constants below. No failover keys are given,
 		/// so the parser fills in defaults.
 		/// </summary>
-		private const string CONNECTION_STRING = "Domain Name=dc01.corp.example;User Name=test.admin;Password=<password>;Authentication Type=Secure";
+		private static readonly string CONNECTION_STRING = System.Configuration.ConfigurationManager.AppSettings["ActiveDirectoryConnectionString"];
 		/// <summary>
 		/// Expected from the Domain Name above: "dc01.corp.example" gives "DC=corp,DC=example", so
 		/// the first label is left out.

@@ -398,7 +398,7 @@ namespace ActiveDirectoryServices
 			activeDirectoryUser.EmployeeID = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.EmployeeID );
 
 			// One WORK contact point is always added, even when it ends up with no phone or email.
-			ContactPoint contactPoint = new ContactPoint( ContactPoint.TypesOfContactPoint.WORK );
+			ContactPoint contactPoint = new ContactPoint( TypeOfContactPoint.With( TypeOfContactPoint.WORK ) );
 			contactPoint.EMailAddress = null;
 			contactPoint.Phone = null;
 			string phoneNumber = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.TelephoneNumber );

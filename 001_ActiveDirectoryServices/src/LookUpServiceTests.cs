@@ -183,7 +183,7 @@ namespace ActiveDirectoryServices
             // Stays null unless the first phone contact point has a phone, so the assert below
             // then throws instead of failing cleanly.
             Quatalia.Framework.Domain.Parties.PhoneNumber phoneNumberShouldBe = null;
-            System.Collections.ArrayList contactPoints = users[0].FindContactPoints(Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.Phone);
+            System.Collections.ArrayList contactPoints = users[0].FindContactPoints(Quatalia.Framework.Domain.Parties.TypeOfContactPoint.With(Quatalia.Framework.Domain.Parties.TypeOfContactPoint.PHONE));
             if (contactPoints.Count > 0)
             {
                 Quatalia.Framework.Domain.Parties.ContactPoint contactPoint = (Quatalia.Framework.Domain.Parties.ContactPoint)contactPoints[0];

@@ -981,29 +981,29 @@ namespace ActiveDirectoryServices
                 // stop the other numbers or the save.
                 try
                 {
-                    switch (contactPoint.Type)
+                    switch (contactPoint.Type.Description)
                     {
-                        case Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.Business:
+                        case Quatalia.Framework.Domain.Parties.TypeOfContactPoint.BUSINESS:
                             SetUserProperty(
                                 user, ActiveDirectoryConfigurationHandler.TelephoneNumber, contactPoint.Phone.AsUSString());
                             break;
 
-                        case Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.Home:
+                        case Quatalia.Framework.Domain.Parties.TypeOfContactPoint.HOME:
                             SetUserProperty(
                                 user, ActiveDirectoryConfigurationHandler.HomePhoneNumber, contactPoint.Phone.AsUSString());
                             break;
 
-                        case Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.CellPhone:
+                        case Quatalia.Framework.Domain.Parties.TypeOfContactPoint.CELL_PHONE:
                             SetUserProperty(
                                 user, ActiveDirectoryConfigurationHandler.MobilePhoneNumber, contactPoint.Phone.AsUSString());
                             break;
 
-                        case Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.PagerPhone:
+                        case Quatalia.Framework.Domain.Parties.TypeOfContactPoint.PAGER_PHONE:
                             SetUserProperty(
                                 user, ActiveDirectoryConfigurationHandler.PagerPhoneNumber, contactPoint.Phone.AsUSString());
                             break;
 
-                        case Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.FaxPhone:
+                        case Quatalia.Framework.Domain.Parties.TypeOfContactPoint.FAX_PHONE:
                             SetUserProperty(
                                 user, ActiveDirectoryConfigurationHandler.FaxPhoneNumber, contactPoint.Phone.AsUSString());
                             break;
@@ -1025,11 +1025,11 @@ namespace ActiveDirectoryServices
                 // point so the rest of the save goes on.
                 try
                 {
-                    switch (contactPoint.Type)
+                    switch (contactPoint.Type.Description)
                     {
                         // Only the Business contact point supplies the address. Other contact
                         // types never touch the address attributes.
-                        case Quatalia.Framework.Domain.Parties.ContactPoint.TypesOfContactPoint.Business:
+                        case Quatalia.Framework.Domain.Parties.TypeOfContactPoint.BUSINESS:
 
                             SetUserProperty(
                                 user, ActiveDirectoryConfigurationHandler.DeliveryAddress, contactPoint.Address.DeliveryAddress);

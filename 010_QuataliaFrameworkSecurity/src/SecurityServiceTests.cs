@@ -27,7 +27,7 @@ namespace Quatalia.Framework.Security
 		private const string TEST_USER_UPN						= "ICCCM.USER10";
 		private const string TEST_USER_NOT_FOUND				= "XYZ.UserNotFound";
 		private const string TEST_INVALID_PASSWORD				= "xyz";
-		private const string TEST_USER_PWD						= "<test-user-password>";
+		private static readonly string TEST_USER_PWD			= ApplicationConfiguration.Settings[ "Tests.SecurityUserPassword" ];
 		private const string TEST_USER_FIRST_NAME				= "ICCCM";
 		private const string TEST_USER_LAST_NAME				= "User12";
 

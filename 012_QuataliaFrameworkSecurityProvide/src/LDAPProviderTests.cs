@@ -59,7 +59,7 @@ namespace Quatalia.Framework.SecurityProviders
             // Needs a reachable directory, valid credentials and the organisation service; it only
             // checks that the output parses as XML.
             Application app = new Application("Liberty","GUID","Liberty");
-            string roleXml = LDAPProvider.RolesFor(app, "Liberty.CaseDirector", "<password>");
+            string roleXml = LDAPProvider.RolesFor(app, "Liberty.CaseDirector", System.Configuration.ConfigurationManager.AppSettings["Tests.DirectoryUserPassword"]);
 
             XmlDocument doc = new XmlDocument();
 			doc.LoadXml(roleXml);
@@ -88,14 +88,14 @@ namespace Quatalia.Framework.SecurityProviders
         [Ignore("Temporarily disabled.")]
         public void TestActiveDirectoryUserWith()
         {
-            LDAPProvider.ActiveDirectoryUserWith("Liberty.CaseDirector", "<password>");
+            LDAPProvider.ActiveDirectoryUserWith("Liberty.CaseDirector", System.Configuration.ConfigurationManager.AppSettings["Tests.DirectoryUserPassword"]);
         }
 
         [Test]
         [Ignore("Temporarily disabled.")]
         public void TestGroupsForUser()
         {
-            ActiveDirectoryUser user = LDAPProvider.ActiveDirectoryUserWith("Liberty.CaseDirector@corp.example", "<password>");
+            ActiveDirectoryUser user = LDAPProvider.ActiveDirectoryUserWith("Liberty.CaseDirector@corp.example", System.Configuration.ConfigurationManager.AppSettings["Tests.DirectoryUserPassword"]);
 
             List<Group> groups = LDAPProvider.GroupsForUser(user);
             foreach (Group group in groups)
