@@ -8,7 +8,7 @@ using Quatalia.Framework.Domain.Parties;
 using Quatalia.Framework.Domain.Security;
 using Quatalia.Framework.Domain.Security.Exceptions;
 using Quatalia.Framework.Security;
-using Quatalia.Framework.SecurityProviders.ADAMSecurityService;
+using SecurityService = Quatalia.Framework.SecurityProviders.ADAMSecurityService.SecurityService;
 
 namespace Quatalia.Framework.SecurityProviders
 {

@@ -9,7 +9,6 @@ using Quatalia.Framework.Domain.Parties;
 using Quatalia.Framework.Domain.Security;
 using Quatalia.Framework.Domain.Security.Exceptions;
 using Quatalia.Framework.Domain.Xml;
-using Quatalia.Framework.Security;
 
 using Quatalia.Framework.SecurityProviders.ADAMSecurityService;
 
