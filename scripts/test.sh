@@ -21,6 +21,9 @@ mono ADAMSecurityService.exe $ADAM_PORT >ADAMSecurityService.log 2>&1 &
 ADAM_PID=$!
 trap 'kill $ADAM_PID 2>/dev/null' EXIT
 sed -i -E "/(ADAM.SecurityService|OrganizationalHierarchyService).URL/ s#http://127\.0\.0\.1:[0-9]+/#http://127.0.0.1:$ADAM_PORT/#g" Quatalia.Framework.Tests.dll.config
+# Once System.Web is loaded (HttpRuntime.Cache, SOAP proxies), Mono reads the settings of an unhosted
+# program from <calling assembly>.config in its base folder, i.e. System.Web.dll.config.
+cp Quatalia.Framework.Tests.dll.config System.Web.dll.config
 for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && break; sleep 0.2; done
 
 rm -f TestResult.xml
