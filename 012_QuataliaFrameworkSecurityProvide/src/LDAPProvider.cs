@@ -135,8 +135,10 @@ namespace Quatalia.Framework.SecurityProviders
 
                 user.Guid = directoryEntry.Guid;
             }
-            catch (DirectoryServicesCOMException)
+            catch (Exception)
             {
+                // Windows reports a GUID it cannot find as DirectoryServicesCOMException; Mono
+                // cannot open a <GUID=...> path at all and fails with its own LDAP exception.
                 user = null;
             }
 
