@@ -322,7 +322,9 @@ namespace ActiveDirectoryServices
 					SearchResult result = searcher.FindOne();
 					if( result != null )
 					{
-						return result.GetDirectoryEntry();
+						// Bound by path: under Mono GetDirectoryEntry's entry shares this search's
+						// connection, which closes when the search is disposed.
+						return new DirectoryEntry( result.Path, ActiveDirectoryUserName, Password, AuthenticationType );
 					}
 					return null;
 				}

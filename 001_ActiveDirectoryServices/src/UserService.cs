@@ -755,7 +755,7 @@ namespace ActiveDirectoryServices
                     continue;
                 }
                 if (result == null) break;
-                return result.GetDirectoryEntry();
+                return new DirectoryEntry(result.Path, ActiveDirectoryUserName, Password, AuthenticationType);
             }
 
             ObjectNotFoundException exception = new ObjectNotFoundException(ERROR_MESSAGE_USER_NOT_FOUND, lastError);
@@ -921,10 +921,11 @@ namespace ActiveDirectoryServices
                 else
                 {
                     // The attribute is cleared only when it holds values. An absent attribute is
-                    // left untouched.
-                    if (user.Properties[propertyName].Count > 0)
+                    // left untouched (asking Mono for it would add an empty one that a new entry
+                    // cannot commit), and Mono removes an attribute only when its Value is null.
+                    if (user.Properties.Contains(propertyName))
                     {
-                        user.Properties[propertyName].Clear();
+                        user.Properties[propertyName].Value = null;
                     }
                 }
             }
@@ -1069,9 +1070,10 @@ namespace ActiveDirectoryServices
 
             if (srUser != null)
             {
-                // GetDirectoryEntry binds a new entry to the found object, which is why every
-                // caller wraps it in using or a finally block.
-                userEntry = srUser.GetDirectoryEntry();
+                // A new entry is bound to the found object, which is why every caller wraps it in
+                // using or a finally block. It is bound by path rather than GetDirectoryEntry, whose
+                // entry shares the search's connection under Mono and dies with it.
+                userEntry = new DirectoryEntry(srUser.Path, ActiveDirectoryUserName, Password, AuthenticationType);
             }
             else
             {
