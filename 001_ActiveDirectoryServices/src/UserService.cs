@@ -731,7 +731,8 @@ namespace ActiveDirectoryServices
         /// <summary>
         /// Searches the PDC first when asked and there is one (going on to the failover servers only
         /// when its Failover PDC Call is set), else the servers in failover order; the first server
-        /// that answers decides. Throws ObjectNotFoundException when no user has the value.
+        /// that answers decides and serves the later calls. Throws ObjectNotFoundException when no
+        /// user has the value.
         /// </summary>
         public DirectoryEntry FindUserEntryWith(string primaryKeyValue, bool searchPDC)
         {
@@ -755,6 +756,8 @@ namespace ActiveDirectoryServices
                     continue;
                 }
                 if (result == null) break;
+                // The service goes on with the server that answered.
+                ConnectionString = connectionString;
                 return new DirectoryEntry(result.Path, ActiveDirectoryUserName, Password, AuthenticationType);
             }
 
