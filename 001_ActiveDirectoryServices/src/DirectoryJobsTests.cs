@@ -122,7 +122,7 @@ namespace ActiveDirectoryServices
 
 			foreach (bool searchPDC in new bool[] { true, false })
 			{
-				ActiveDirectoryAccountOptions options = new ActiveDirectoryAccountOptions("Jane.Sample", searchPDC, connectionStrings);
+				ActiveDirectoryAccountOptions options = new ActiveDirectoryAccountOptions("Tom.Malone", searchPDC, connectionStrings);
 				Assert.IsFalse(options.IsDisabled);
 				Assert.IsFalse(options.IsLockedOut);
 				Assert.IsFalse(options.IsPasswordSetToNeverExpire);
