@@ -42,9 +42,19 @@ mono SqlServerStub.exe 14333 > SqlServerStub.log 2>&1 &
 STUB=$!
 trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
 for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
-rm -f TestResult.xml
-nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt
-rc=$?
+run_tests() {
+  rm -f TestResult.xml
+  nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt 2>&1 | tee nunit.log
+  rc=${PIPESTATUS[0]}
+}
+run_tests
+# Mono's LDAP client can race when a connection closes just as the server drops it after the unbind
+# (README, "Active Directory under Mono"): a NullReferenceException from Connection.shutdown, or the
+# whole run aborted. Such a run is repeated once, and the repeat's results stand.
+if [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log; then
+  echo "Mono's LDAP client raced on a disconnect: running the tests again"
+  run_tests
+fi
 kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
 if [ -f TestResult.xml ]; then
