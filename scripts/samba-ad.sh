@@ -21,7 +21,7 @@ if [ "${1:-}" = stop ]; then
 fi
 
 # One run at a time (several test runs may start together).
-exec 9>"$DIR.lock"
+exec 9>"$DIR.setup.lock"
 flock 9
 
 if ! command -v samba >/dev/null || ! command -v ldbsearch >/dev/null; then
@@ -85,7 +85,8 @@ answers() { ldbsearch -H ldap://127.0.0.1 --simple-bind-dn="$SERVICE_USER@corp.e
   -b "$BASE" -s base dn >/dev/null 2>&1; }
 if ! answers; then
   mkdir -p "$DIR/run"
-  samba -s "$CONF" -D --option="pid directory = $DIR/run" || exit 1
+  # The daemon must not keep the lock (fd 9) or this script's output open.
+  samba -s "$CONF" -D --option="pid directory = $DIR/run" 9>&- </dev/null >/dev/null 2>&1 || exit 1
   for i in $(seq 1 60); do
     answers && break
     sleep 1
