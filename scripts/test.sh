@@ -52,11 +52,12 @@ run_tests() {
 run_tests
 # Mono's LDAP client can race when a connection closes just as the server drops it after the unbind
 # (README, "Active Directory under Mono"): a NullReferenceException from Connection.shutdown, or the
-# whole run aborted. Such a run is repeated once, and the repeat's results stand.
-if [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log; then
+# whole run aborted. Such a run is repeated (twice at most), and the last run's results stand.
+for again in 1 2; do
+  [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log || break
   echo "Mono's LDAP client raced on a disconnect: running the tests again"
   run_tests
-fi
+done
 kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
 if [ -f TestResult.xml ]; then

@@ -484,21 +484,20 @@ namespace ActiveDirectoryServices
 		{
 			string defaultNamingContext = null;
 
-			using( DirectoryEntry aDirectoryEntry = new DirectoryEntry( String.Format( FORMAT_DEFAULT_NAMING_CONTEXT_SEARCH, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
+			// Mono cannot bind RootDSE by name; its entry for the bare server is the RootDSE. On Windows
+			// that entry is the domain's own, without the attribute, and RootDSE is read next.
+			using( DirectoryEntry serverEntry = new DirectoryEntry( String.Format( FORMAT_SERVER, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
 			{
-				// The RootDSE entry is read without a search. This gives the domain's base
-				// distinguished name as a string, or null when the attribute is absent.
-				try
+				defaultNamingContext = ( string )serverEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
+			}
+
+			if( defaultNamingContext == null )
+			{
+				using( DirectoryEntry aDirectoryEntry = new DirectoryEntry( String.Format( FORMAT_DEFAULT_NAMING_CONTEXT_SEARCH, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
 				{
+					// The RootDSE entry is read without a search. This gives the domain's base
+					// distinguished name as a string, or null when the attribute is absent.
 					defaultNamingContext = ( string )aDirectoryEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
-				}
-				catch
-				{
-					// Mono cannot bind RootDSE by name; its entry for the bare server is the RootDSE.
-					using( DirectoryEntry serverEntry = new DirectoryEntry( String.Format( FORMAT_SERVER, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
-					{
-						defaultNamingContext = ( string )serverEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
-					}
 				}
 			}
 
