@@ -17,7 +17,6 @@ USER_PASSWORD='Password1'
 
 if [ "${1:-}" = stop ]; then
   [ -f "$DIR/run/samba.pid" ] && kill "$(cat "$DIR/run/samba.pid")" 2>/dev/null
-  [ -f "$DIR/run/relay.pid" ] && kill "$(cat "$DIR/run/relay.pid")" 2>/dev/null
   exit 0
 fi
 
@@ -25,8 +24,8 @@ fi
 exec 9>"$DIR.setup.lock"
 flock 9
 
-if ! command -v samba >/dev/null || ! command -v ldbsearch >/dev/null || ! command -v socat >/dev/null; then
-  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq samba ldb-tools socat >/dev/null || exit 1
+if ! command -v samba >/dev/null || ! command -v ldbsearch >/dev/null; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq samba ldb-tools >/dev/null || exit 1
 fi
 
 if [ ! -f "$DIR/private/sam.ldb" ]; then
@@ -94,15 +93,4 @@ if ! answers; then
   done
 fi
 answers || { echo "samba-ad: LDAP on 127.0.0.1 does not answer"; exit 1; }
-
-# The tests and programs reach the domain through a relay on 127.0.0.1:10389 that passes everything
-# on but holds back the server's close after an unbind for a second: Mono's LDAP client aborts its
-# reader thread while disposing a connection, and races (NullReferenceException or an aborted run)
-# when that thread is just ending because the server closed first (README).
-if ! (echo >/dev/tcp/127.0.0.1/10389) 2>/dev/null; then
-  mkdir -p "$DIR/run"
-  socat -t 1 TCP-LISTEN:10389,bind=127.0.0.1,fork,reuseaddr,shut-none TCP:127.0.0.1:389 9>&- </dev/null >/dev/null 2>&1 &
-  echo $! > "$DIR/run/relay.pid"
-  for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/10389) 2>/dev/null && break; sleep 0.1; done
-fi
-echo "samba-ad: $REALM answers on ldap://127.0.0.1 (and ldap://127.0.0.1:10389 for Mono)"
+echo "samba-ad: $REALM answers on ldap://127.0.0.1"
