@@ -52,8 +52,8 @@ run_tests() {
 run_tests
 # Mono's LDAP client can race when a connection closes just as the server drops it after the unbind
 # (README, "Active Directory under Mono"): a NullReferenceException from Connection.shutdown, or the
-# whole run aborted. Such a run is repeated (twice at most), and the last run's results stand.
-for again in 1 2; do
+# whole run aborted. Such a run is repeated (three times at most), and the last run's results stand.
+for again in 1 2 3; do
   [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log || break
   echo "Mono's LDAP client raced on a disconnect: running the tests again"
   run_tests
