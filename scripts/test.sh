@@ -51,9 +51,9 @@ run_tests() {
   rc=${PIPESTATUS[0]}
 }
 run_tests
-# Mono's LDAP client can race when a connection closes just as the server drops it after the unbind
-# (README, "Active Directory under Mono"): a NullReferenceException from Connection.shutdown, or the
-# whole run aborted. Such a run is repeated (three times at most), and the last run's results stand.
+# Mono's LDAP client races when it disposes a connection, closing the socket and then aborting the
+# reader thread the close has just woken (README, "Active Directory under Mono"): a
+# NullReferenceException from Connection.shutdown, or the whole run aborted. Such a run is repeated (three times at most), and the last run's results stand.
 for again in 1 2 3; do
   [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log || break
   echo "Mono's LDAP client raced on a disconnect: running the tests again"
