@@ -44,6 +44,7 @@ namespace DirectoryJobs
 			jobs.Add(new KeyValuePair<string, Action>("organizational units", OrganizationalUnits));
 			jobs.Add(new KeyValuePair<string, Action>("authentication", Authentication));
 			jobs.Add(new KeyValuePair<string, Action>("user account", UserAccount));
+			jobs.Add(new KeyValuePair<string, Action>("lockout", Lockout));
 			jobs.Add(new KeyValuePair<string, Action>("domain policy", Policy));
 			return jobs;
 		}
@@ -135,6 +136,24 @@ namespace DirectoryJobs
 			ActiveDirectoryAccountOptions options = service.AccountOptionsWith("Jane.Sample", true);
 			Console.WriteLine("Jane's options: disabled {0}, locked {1}, bad passwords {2}, expires {3}", options.IsDisabled, options.IsLockedOut,
 				options.BadPasswordCount, options.AccountExpiration == null ? "never" : options.AccountExpiration.ToString());
+		}
+
+		/// <summary>
+		/// Enough bad passwords lock TestAuth.NUnit out (the domain's threshold); unlocking lets it in again.
+		/// </summary>
+		private static void Lockout()
+		{
+			AuthenticationService authentication = new AuthenticationService(CONNECTION_STRING);
+			UserService service = new UserService(CONNECTION_STRING);
+			ActiveDirectoryUser user = new ActiveDirectoryUser();
+			user.SamAccountName = "TestAuth.NUnit";
+			for (int attempt = 0; attempt < new DomainPolicy(CONNECTION_STRING).LockoutThreshold; attempt++)
+				authentication.AuthenticateUserWith(user.SamAccountName, "Wrong.Password1");
+			Console.WriteLine("after bad passwords: locked {0}, bad passwords {1}, right password accepted {2}", service.IsAccountLockedFor(user),
+				service.BadPasswordCountFor(user), authentication.AuthenticateUserWith(user.SamAccountName, "Password1"));
+			service.UnLockAccountFor(user);
+			Console.WriteLine("after unlocking: locked {0}, right password accepted {1}", service.IsAccountLockedFor(user),
+				authentication.AuthenticateUserWith(user.SamAccountName, "Password1"));
 		}
 
 		private static void Policy()
