@@ -1,11 +1,16 @@
 using System;
 using System.Collections;
+using System.Configuration;
 using System.Diagnostics;
 using System.Text;
+using Quatalia.Framework.Configuration;
+using Quatalia.Framework.Configuration.Messages;
 using Quatalia.Framework.Domain.Collections;
 using Quatalia.Framework.Domain.Exceptions;
 using Quatalia.Framework.Domain.Text;
 using Quatalia.Framework.Logging;
+using Quatalia.Framework.Persistence;
+using Quatalia.Framework.Persistence.Exceptions;
 using Quatalia.Framework.Logging.ExceptionHandlers;
 using Quatalia.Framework.Rules;
 using Quatalia.Framework.Reports;
@@ -24,6 +29,9 @@ namespace Example
 			RunRule();
 			ExportReport();
 			SortAndFillTemplate();
+			ReadSettings();
+			SaveAndLoadMessages();
+			LoadRegions();
 			return 0;
 		}
 
@@ -116,6 +124,58 @@ namespace Example
 			context["date"] = new DateTime(2026, 12, 24);
 			Console.WriteLine(template.Substitute(context));
 		}
+
+		/// <summary>
+		/// Reads settings merged from appSettings and Quatalia.AppSettings (whose configMap names
+		/// another machine, so its override is left out), and a path relative to the assembly.
+		/// </summary>
+		private static void ReadSettings()
+		{
+			Console.WriteLine("Setting Example.Greeting: {0}", ApplicationConfiguration.Settings["Example.Greeting"]);
+			Console.WriteLine("Setting Example.SettingsFile: {0}", ApplicationConfiguration.RationalizedPathNamed("Example.SettingsFile"));
+			try
+			{
+				ApplicationConfiguration.RationalizedPathNamed("Example.NoSuchFile");
+			}
+			catch (ConfigurationErrorsException e)
+			{
+				Console.WriteLine("Setting Example.NoSuchFile: {0}", e.Message);
+			}
+		}
+
+		/// <summary>
+		/// Loads the message catalog from the database (the SQL Server stand-in), saves a message,
+		/// then saves it again with a stale version.
+		/// </summary>
+		private static void SaveAndLoadMessages()
+		{
+			MessageBroker broker = new MessageBroker(ApplicationConfiguration.Settings["ConnectionString"]);
+			MessageCatalog.Messages = broker.Messages();
+			Console.WriteLine("Message catalog: {0} messages, message 1: {1}", MessageCatalog.Messages.Count, MessageCatalog.Messages[1].Text);
+			Message message = broker.Save(new Message("Saved by the example."));
+			MessageCatalog.Messages = broker.Messages();
+			Console.WriteLine("Saved message {0}: {1} ({2} messages)", message.Oid, MessageCatalog.Messages[message.Oid].Text, MessageCatalog.Messages.Count);
+			try
+			{
+				broker.Save(new Message(message.Oid, "Changed from a stale copy.", PersistentModel.NEW_VERSION));
+			}
+			catch (RecordContentionException e)
+			{
+				Console.WriteLine("Contention: {0} Stored text: {1}", e.Message, ((Message) e.UpdatedObject).Text);
+			}
+		}
+
+		/// <summary>
+		/// Loads a reference-value list through its stored procedure; the second read comes from
+		/// the cache.
+		/// </summary>
+		private static void LoadRegions()
+		{
+			ReferenceValueBroker<Region> broker = new ReferenceValueBroker<Region>(ApplicationConfiguration.Settings["ConnectionString"], "AllRegions");
+			foreach (Region region in broker.ActiveValues()) Console.WriteLine("Active region {0}: {1}", region.Oid, region.Description);
+			foreach (Region region in broker.InactiveValues()) Console.WriteLine("Inactive region {0}: {1}", region.Oid, region.Description);
+			Console.WriteLine("Region 2 again, from the cache: {0}", broker.ValueWith(2).Description);
+		}
 	}
 
 	/// <summary>
@@ -146,5 +206,20 @@ namespace Example
 		{
 			Console.WriteLine("  holds: case manager assigned to {0}", ruleData["Patient.Name"]);
 		}
+	}
+
+	/// <summary>
+	/// A reference value loaded by ReferenceValueBroker: OID, Version, Description, DisplayOrder, Active.
+	/// </summary>
+	[Serializable]
+	public class Region : ReferenceValue
+	{
+		public Region(long oid, byte[] version, string description, long displayOrder, bool active) : base(oid, description, version)
+		{
+			DisplayOrder = displayOrder;
+			IsActive = active;
+		}
+
+		public long DisplayOrder { get; set; }
 	}
 }
