@@ -393,6 +393,8 @@ namespace Quatalia.Framework.Domain.Caching
             i_IsActive = true;
 
             GarbageCollectionThread = new Thread(new ThreadStart(DoCollections));
+            // A background sweeper, so a cache that is never closed does not keep the process alive.
+            GarbageCollectionThread.IsBackground = true;
             GarbageCollectionThread.Start();
         }
 
