@@ -10,7 +10,7 @@ using Quatalia.Framework.Domain.Parties;
 namespace ActiveDirectoryServices
 {
 	[Serializable]
-	public class LookUpService : AbstractActiveDirectoryService
+	public class LookUpService : AbstractActiveDirectoryService, ILookUpService
 	{
 		#region Properties & Member Variables
 
@@ -245,6 +245,19 @@ namespace ActiveDirectoryServices
 			return users;
 		}
 
+		/// <summary>
+		/// A LookUpService holds one server, so searching the PDC searches that server.
+		/// </summary>
+		public SearchResult SearchDirectoryForAUser( string searchLocation, string attribute, string data, bool searchPDC )
+		{
+			return SearchDirectoryForAUser( searchLocation, attribute, data );
+		}
+
+		public List<SearchResult> SearchDirectoryForUsers( string searchLocation, string attribute, string data, bool searchPDC )
+		{
+			return SearchDirectoryForUsers( searchLocation, attribute, data );
+		}
+
 		public bool DoesOrganizationalUnitExists( string name, string searchLocation )
 		{
 			bool exists = false;
@@ -309,7 +322,9 @@ namespace ActiveDirectoryServices
 					SearchResult result = searcher.FindOne();
 					if( result != null )
 					{
-						return result.GetDirectoryEntry();
+						// Bound by path: under Mono GetDirectoryEntry's entry shares this search's
+						// connection, which closes when the search is disposed.
+						return new DirectoryEntry( result.Path, ActiveDirectoryUserName, Password, AuthenticationType );
 					}
 					return null;
 				}
@@ -385,7 +400,7 @@ namespace ActiveDirectoryServices
 			activeDirectoryUser.EmployeeID = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.EmployeeID );
 
 			// One WORK contact point is always added, even when it ends up with no phone or email.
-			ContactPoint contactPoint = new ContactPoint( ContactPoint.TypesOfContactPoint.WORK );
+			ContactPoint contactPoint = new ContactPoint( TypeOfContactPoint.With( TypeOfContactPoint.WORK ) );
 			contactPoint.EMailAddress = null;
 			contactPoint.Phone = null;
 			string phoneNumber = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.TelephoneNumber );
@@ -469,21 +484,20 @@ namespace ActiveDirectoryServices
 		{
 			string defaultNamingContext = null;
 
-			using( DirectoryEntry aDirectoryEntry = new DirectoryEntry( String.Format( FORMAT_DEFAULT_NAMING_CONTEXT_SEARCH, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
+			// Mono cannot bind RootDSE by name; its entry for the bare server is the RootDSE. On Windows
+			// that entry is the domain's own, without the attribute, and RootDSE is read next.
+			using( DirectoryEntry serverEntry = new DirectoryEntry( String.Format( FORMAT_SERVER, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
 			{
-				// The RootDSE entry is read without a search. This gives the domain's base
-				// distinguished name as a string, or null when the attribute is absent.
-				try
+				defaultNamingContext = ( string )serverEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
+			}
+
+			if( defaultNamingContext == null )
+			{
+				using( DirectoryEntry aDirectoryEntry = new DirectoryEntry( String.Format( FORMAT_DEFAULT_NAMING_CONTEXT_SEARCH, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
 				{
+					// The RootDSE entry is read without a search. This gives the domain's base
+					// distinguished name as a string, or null when the attribute is absent.
 					defaultNamingContext = ( string )aDirectoryEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
-				}
-				catch
-				{
-					// Mono cannot bind RootDSE by name; its entry for the bare server is the RootDSE.
-					using( DirectoryEntry serverEntry = new DirectoryEntry( String.Format( FORMAT_SERVER, DomainName ), ActiveDirectoryUserName, Password, AuthenticationType ) )
-					{
-						defaultNamingContext = ( string )serverEntry.Properties[ DEFAULT_NAMING_CONTEXT_ATTRIBUTE ].Value;
-					}
 				}
 			}
 
