@@ -29,6 +29,9 @@ mono ADAMSecurityService.exe $ADAM_PORT >ADAMSecurityService.log 2>&1 &
 ADAM_PID=$!
 trap 'kill $ADAM_PID 2>/dev/null' EXIT
 sed -i -E "/(ADAM.SecurityService|OrganizationalHierarchyService).URL/ s#http://127\.0\.0\.1:[0-9]+/#http://127.0.0.1:$ADAM_PORT/#g" Quatalia.Framework.Tests.dll.config
+# Once System.Web is loaded (HttpRuntime.Cache, SOAP proxies), Mono reads the settings of an unhosted
+# program from <calling assembly>.config in its base folder, i.e. System.Web.dll.config.
+cp Quatalia.Framework.Tests.dll.config System.Web.dll.config
 for i in $(seq 1 50); do (echo >/dev/tcp/127.0.0.1/$ADAM_PORT) 2>/dev/null && break; sleep 0.2; done
 
 # The SQL Server stand-in (stubs/SqlServer) serves the tests on 127.0.0.1,14333 while they run; the lock
@@ -41,10 +44,21 @@ STUB=$!
 trap 'kill $ADAM_PID $STUB 2>/dev/null' EXIT
 for i in $(seq 50); do (echo > /dev/tcp/127.0.0.1/14333) 2>/dev/null && break; sleep 0.2; done
 kill -0 $STUB 2>/dev/null || { echo "SQL Server stand-in did not start:"; cat SqlServerStub.log; }
-rm -f TestResult.xml
-# A test that hangs fails after ten minutes, and the whole run ends after forty.
-timeout 2400 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt -timeout=600000
-rc=$?
+run_tests() {
+  rm -f TestResult.xml
+  # A test that hangs fails after ten minutes, and the whole run ends after forty.
+  timeout 2400 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt -timeout=600000 2>&1 | tee nunit.log
+  rc=${PIPESTATUS[0]}
+}
+run_tests
+# Mono's LDAP client races when it disposes a connection, closing the socket and then aborting the
+# reader thread the close has just woken (README, "Active Directory under Mono"): a
+# NullReferenceException from Connection.shutdown, or the whole run aborted. Such a run is repeated (three times at most), and the last run's results stand.
+for again in 1 2 3; do
+  [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log || break
+  echo "Mono's LDAP client raced on a disconnect: running the tests again"
+  run_tests
+done
 kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
 if [ -f TestResult.xml ]; then
