@@ -476,15 +476,12 @@ namespace Quatalia.Framework.Domain.Threading {
 
 		#region Private Methods
 		/// <summary>
-		/// Abort alone takes effect only once a blocked thread wakes, so a thread in Sleep, Join or
-		/// Wait is also interrupted to make it leave that state.
+		/// Abort also wakes a thread blocked in Sleep, Join or Wait; interrupting it as well makes
+		/// the two race, which crashes Mono's runtime.
 		/// </summary>
 		private void Abort(Thread thread) {
 			if (thread != null && thread.IsAlive) {
 				thread.Abort();
-				if ((thread.ThreadState & ThreadState.WaitSleepJoin) != 0) {
-					thread.Interrupt();
-				}
 			}
 		}
 
