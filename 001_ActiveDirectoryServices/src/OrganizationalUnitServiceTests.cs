@@ -11,7 +11,7 @@ namespace ActiveDirectoryServices
         /// <summary>
         /// Its parent location is the "CreatedBy" OU that LookUpServiceTests expects to exist.
         /// </summary>
-        private const string CONNECTION_STRING = "Domain Name=203.0.113.18;User Name=test.admin;Password=<password>;Authentication Type=Secure";
+        private static readonly string CONNECTION_STRING = System.Configuration.ConfigurationManager.AppSettings["ActiveDirectoryConnectionString"];
         private const string OU_PARENTLOCATION = "OU=CreatedBy,OU=OUs,OU=NUnitTesting,DC=devquavizo,DC=example";
         /// <summary>
         /// Names are derived from the time to the second, e.g. 20240102030405, so two runs in the
