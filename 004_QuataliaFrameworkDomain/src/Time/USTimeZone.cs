@@ -211,7 +211,7 @@ namespace Quatalia.Framework.Domain.Time
 		/// </summary>
 		public DateTime Now
 		{
-			get { return UniversalNowPlus(UTCOffsetFor(UniversalNowPlus(StandardUTCOffset))); }
+			get { return UniversalNowPlus(UTCOffsetAt(DateTime.UtcNow)); }
 		}
 
 		private DaylightStrategy Strategy
@@ -261,7 +261,7 @@ namespace Quatalia.Framework.Domain.Time
 		public USDateTime ConvertFrom(USDateTime time)
 		{
 			DateTime universalTime = time.TimeZone.ToUniversalTime(time.AsDateTime());
-			return new USDateTime(this, universalTime + UTCOffsetFor(universalTime + StandardUTCOffset));
+			return new USDateTime(this, universalTime + UTCOffsetAt(universalTime));
 		}
 
 		public static string NameFor(USDateTime time)
@@ -337,6 +337,17 @@ namespace Quatalia.Framework.Domain.Time
 		private static DateTime UniversalNowPlus(TimeSpan offset)
 		{
 			return DateTime.UtcNow + offset;
+		}
+
+		/// <summary>
+		/// The offset of this zone's clocks at the universal time. Daylight time starts at 2 AM
+		/// standard time but ends at 2 AM daylight time, so an instant whose standard reading is in
+		/// daylight time is read again in daylight time, which leaves the repeated hour standard.
+		/// </summary>
+		private TimeSpan UTCOffsetAt(DateTime universalTime)
+		{
+			DateTime standardTime = universalTime + StandardUTCOffset;
+			return UTCOffsetFor(IsDaylightSavingsTime(standardTime) ? standardTime - DAYLIGHT_CHANGE : standardTime);
 		}
 
 		private bool IsNamed(string name)

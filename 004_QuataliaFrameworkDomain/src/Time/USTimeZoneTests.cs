@@ -600,6 +600,20 @@ namespace Quatalia.Framework.Domain.Time
         }
 
         [Test]
+        public void TestConvertFromAcrossDaylightChanges()
+        {
+            // Daylight time starts at 2 AM standard time and ends at 2 AM daylight time, so the
+            // hour from 1 AM comes twice in November: 06:30Z and 07:30Z both read 1:30.
+            USTimeZone hawaii = USTimeZone.HawaiiAleutianTimeZone();
+            USTimeZone central = USTimeZone.CentralTimeZone();
+            Assert.AreEqual(new DateTime(2024, 11, 3, 1, 30, 0), central.ConvertFrom(new USDateTime(hawaii, new DateTime(2024, 11, 2, 20, 30, 0))).AsDateTime(), "Daylight 1:30");
+            Assert.AreEqual(new DateTime(2024, 11, 3, 1, 30, 0), central.ConvertFrom(new USDateTime(hawaii, new DateTime(2024, 11, 2, 21, 30, 0))).AsDateTime(), "Standard 1:30");
+            Assert.AreEqual(new DateTime(2024, 11, 3, 2, 30, 0), central.ConvertFrom(new USDateTime(hawaii, new DateTime(2024, 11, 2, 22, 30, 0))).AsDateTime(), "Standard 2:30");
+            Assert.AreEqual(new DateTime(2024, 3, 10, 1, 59, 0), central.ConvertFrom(new USDateTime(hawaii, new DateTime(2024, 3, 9, 21, 59, 0))).AsDateTime(), "Standard 1:59");
+            Assert.AreEqual(new DateTime(2024, 3, 10, 3, 0, 0), central.ConvertFrom(new USDateTime(hawaii, new DateTime(2024, 3, 9, 22, 0, 0))).AsDateTime(), "Daylight 3:00");
+        }
+
+        [Test]
         public void TestEquals()
         {
             USTimeZone pacific = USTimeZone.PacificTimeZone();
