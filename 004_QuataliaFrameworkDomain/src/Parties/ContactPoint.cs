@@ -108,6 +108,15 @@ namespace Quatalia.Framework.Domain.Parties
 			return i_ContactURIs.GetEnumerator();
 		}
 
+		/// <summary>
+		/// XmlSerializer writes Address, Phone and EMailAddress only where they are set.
+		/// </summary>
+		public bool ShouldSerializeAddress() { return i_ContactURIs.ContainsKey(ADDRESS_KEY); }
+
+		public bool ShouldSerializePhone() { return i_ContactURIs.ContainsKey(PHONE_KEY); }
+
+		public bool ShouldSerializeEMailAddress() { return i_ContactURIs.ContainsKey(EMAIL_ADDRESS_KEY); }
+
 		internal void RemoveAddress()
 		{
 			RemoveContactURI(ADDRESS_KEY);

@@ -273,6 +273,17 @@ namespace Quatalia.Framework.Domain.Parties {
       text.Close ();
     }
 
+    [Test] public void TestXmlSerializationOfAContactPointWithSomeURIs() {
+      // Only a phone is set under "Work": its unset Address and EMailAddress are left out.
+      Party party = new Party ("Phone Only");
+      party.AddPhoneNumber ("Work", new PhoneNumber ("202.456.1414"));
+
+      TextWriter text = new StringWriter ();
+      new XmlSerializer (typeof (Party)).Serialize (text, party);
+      StringAssert.Contains ("<Phone>", text.ToString ());
+      StringAssert.DoesNotContain ("<EMailAddress", text.ToString ());
+    }
+
     #region Relationship methods
     /// <summary>
     /// Tests the method(s) for the <c>Party</c> entity.
