@@ -7,7 +7,7 @@ namespace Quatalia.Framework.Domain.Parties
 	/// A unit of the organizational hierarchy, known by its code and type. Units are linked by
 	/// OrganizationalRelationships held by both ends: the parent finds its children, the child
 	/// its parent. Two units are equal when code and type match, ignoring case and surrounding
-	/// spaces; a null code never matches.
+	/// spaces; a null code or type never matches.
 	/// </summary>
 	[Serializable]
 	public abstract class AbstractOrganizationalUnit : Party
@@ -38,7 +38,7 @@ namespace Quatalia.Framework.Domain.Parties
 			: base(oid, version, name)
 		{
 			Code = code;
-			Type = new OrganizationalUnitType(type);
+			Type = type == null ? null : new OrganizationalUnitType(type);
 		}
 		#endregion
 
@@ -65,7 +65,7 @@ namespace Quatalia.Framework.Domain.Parties
 		#region Type Methods
 		public bool IsOfType(string type)
 		{
-			return SameText(Type.Description, type);
+			return Type != null && SameText(Type.Description, type);
 		}
 
 		public bool IsOfType(OrganizationalUnitType type)

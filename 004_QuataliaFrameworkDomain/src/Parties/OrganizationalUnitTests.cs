@@ -175,6 +175,15 @@ namespace Quatalia.Framework.Domain.Parties {
 			Assert.IsTrue( !unit2.Equals( unit4 ) );
 		}
 
+		[Test]
+		public void TestEqualWithNullTypes() {
+			// The same code with two null types still never gives equality.
+			OrganizationalUnit unit1	= new OrganizationalUnit( "TEST", "Test Region 1", null );
+			OrganizationalUnit unit2	= new OrganizationalUnit( "TEST", "Test Region 2", null );
+
+			Assert.IsFalse( unit1.Equals( unit2 ) );
+		}
+
 		#endregion
 
 		#region Structural Tests
