@@ -3,6 +3,7 @@ namespace Quatalia.Framework.Domain.Text;
 /// <summary>
 /// A simple structure that holds a location within a string and the length of that location.
 /// </summary>
+[System.Serializable]
 public struct TagLocation
 {
 	/// <summary>

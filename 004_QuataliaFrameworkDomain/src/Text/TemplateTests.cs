@@ -231,5 +231,14 @@ namespace Quatalia.Framework.Domain.Text
             Assert.AreEqual(TEST_TEMPLATE_NO_TAGS, actual);
             Assert.IsFalse(template.HasParsingErrors);
         }
+
+        [Test]
+        public void TestDeepCopyKeepsTagLocations()
+        {
+            Template template = new Template(TEST_DESCRIPTION, TEST_TEMPLATE);
+
+            Template copy = (Template) template.DeepCopy();
+            Assert.AreEqual(template.TagLocations, copy.TagLocations);
+        }
     }
 }
