@@ -758,7 +758,7 @@ namespace Quatalia.Framework.Domain.Threading {
 
         private void RaiseTimeoutEvent(Worker worker) {
             if(TimeoutEvent != null) {
-                TimeoutEvent(worker.Work.Unwrap(), WorkQueue.Count, new TimeSpan());
+                TimeoutEvent(worker.Work.Unwrap(), WorkQueue.Count, TimeSpan.FromMilliseconds(Timeout));
             }
         }
 

@@ -483,6 +483,19 @@ namespace Quatalia.Framework.Domain.Threading
         }
 
         [Test]
+        public void TestTimeoutEventGivesTheTimeoutExceeded()
+        {
+            WorkerPool workerPool = new WorkerPool(null, 10, 100, -1, 300);
+            TimeSpan heard = TimeSpan.Zero;
+            workerPool.TimeoutListeners += delegate(IUnitOfWork work, long queueSize, TimeSpan timeout) { heard = timeout; };
+            workerPool.Enqueue(new TestWorker(800));
+
+            workerPool.Run();
+
+            Assert.AreEqual(TimeSpan.FromMilliseconds(300), heard);
+        }
+
+        [Test]
         public void TestRunningWithDriverAndTimeoutSpecified()
         {
             WorkerPool workerPool = new WorkerPool(new GetUnitOfWork(GetMoreWorkFromLocalPool), 10, 100, -1, 300);
