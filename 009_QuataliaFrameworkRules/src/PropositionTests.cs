@@ -111,6 +111,20 @@ namespace Quatalia.Framework.Rules
 
 			IsInPatient.Evaluate(context, processStack);
 		}
+
+		[Test]
+		public void EvaluateNoPropositionFoundGivesItsNameTest()
+		{
+			try
+			{
+				IsInPatient.Evaluate(new RuleContext(), new System.Collections.Stack());
+				Assert.Fail("Expected PropositionNotFoundException");
+			}
+			catch (Quatalia.Framework.Rules.Exceptions.PropositionNotFoundException e)
+			{
+				Assert.AreEqual(PROPOSITION_NAME_IN_PATIENT, e.Context["PropositionName"]);
+			}
+		}
 		#endregion
 	}
 }

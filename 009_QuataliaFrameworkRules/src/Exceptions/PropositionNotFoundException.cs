@@ -49,7 +49,7 @@ namespace Quatalia.Framework.Rules.Exceptions
 
             // Also records the name in the exception's Context under "PropositionName", so
             // handlers can read it without parsing the message.
-            Context.Add(CONTEXT_PROPOSITION_NAME, PropositionName);
+            AddContextItem(CONTEXT_PROPOSITION_NAME, PropositionName);
         }
         #endregion		
     }
