@@ -81,7 +81,8 @@ namespace Quatalia.Framework.Security
 		}
 
 		/// <summary>
-		/// The user with the roles the application gives them at each facility, and the UPN and
+		/// The user with the roles the application gives them at each facility (the application's
+		/// own role of a name where it has one, with its privileges), and the UPN and
 		/// password as the application's credentials; null when the password is wrong.
 		/// </summary>
 		public User UserWith(string upn, string password)
@@ -97,7 +98,9 @@ namespace Quatalia.Framework.Security
 			user.UPN = upn;
 			foreach (XmlElement roleElement in userElement.SelectNodes("Applications/Application[@Name=" + Literal(Application.Name) + "]/Roles/Role"))
 			{
-				Role role = new Role(RoleNameFrom(roleElement.GetAttribute("Name")));
+				string roleName = RoleNameFrom(roleElement.GetAttribute("Name"));
+				Role role = Application.RoleWith(roleName);
+				if (role == null) role = new Role(roleName);
 				foreach (XmlElement facilityElement in roleElement.SelectNodes("Facilities/Facility"))
 				{
 					string code = facilityElement.GetAttribute("HspCode");

@@ -389,6 +389,16 @@ namespace Quatalia.Framework.Security
 		}
 
 		[Test]
+		public void TestUserWithHasTheApplicationsPrivileges()
+		{
+			// The user holds the application's own role, and so its privileges, at the facility.
+			Application.RoleWith( TEST_ANOTHER_ROLE ).AddPrivilege( new Privilege( Privilege.Actions.Edit, "Chart" ) );
+			User u = Service.UserWith( TEST_USER_UPN, TEST_USER_PWD );
+
+			Assert.IsTrue( u.HasPermissionTo( Privilege.Actions.Edit, "Chart", new Facility( TEST_FACILITY, string.Empty ) ) );
+		}
+
+		[Test]
 		public void TestUserWith()
 		{
 			User u = Service.UserWith( TEST_USER_UPN, TEST_USER_PWD );
