@@ -9,9 +9,9 @@ try { Get-XmlConfig '' } catch { "Get-XmlConfig '': refused ($($_.FullyQualified
 $tables = [PowerShellObjectTemplates.ReadXmlConfig]::new($ExecutionContext).ReadFile($XmlFile)
 "ReadXmlConfig: " + ($tables | ConvertTo-Json -Depth 8 -Compress)
 $root = $tables.psobject.BaseObject
-# Collapse each element that occurs once.
+# Collapse each element that occurs once and holds a table (FlattenArrays refuses text).
 foreach ($key in @($root.Keys)) {
-    if (@($root[$key]).Count -eq 1) { [PowerShellObjectTemplates.FlattenArrays]::new($tables).Process($key) }
+    if (@($root[$key]).Count -eq 1 -and @($root[$key])[0] -is [hashtable]) { [PowerShellObjectTemplates.FlattenArrays]::new($tables).Process($key) }
 }
 "FlattenArrays: " + ($tables | ConvertTo-Json -Depth 8 -Compress)
 
