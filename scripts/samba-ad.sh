@@ -72,6 +72,8 @@ user TestAuth.NUnit TestAuth NUnit "OU=Quatalia Users"
 user Jane.Sample Jane Sample "OU=Quatalia Users" --mail-address=Jane.Sample@mail.example --telephone-number=555-555-0100 \
   --job-title=Analyst --department=Finance --company=Quatalia
 user Tom.Malone Tom Malone "OU=Previous Employees,OU=Quatalia Users"
+# The DirectoryJobs example locks TestAuth.NUnit out and unlocks it; a race in the unlock leaves it locked.
+st user unlock TestAuth.NUnit >/dev/null 2>&1
 modify "dn: CN=Jane.Sample,OU=Quatalia Users,$BASE" "changetype: modify" "replace: employeeID" "employeeID: R00000001" \
   "-" "replace: displayName" "displayName: Jane Sample"
 

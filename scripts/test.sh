@@ -47,26 +47,47 @@ kill -0 $STUB 2>/dev/null || { echo "SQL Server stand-in did not start:"; cat Sq
 run_tests() {
   rm -f TestResult.xml
   # A test that hangs fails after ten minutes, and the whole run ends after forty.
-  timeout 2400 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=runlist.txt -timeout=600000 2>&1 | tee nunit.log
-  rc=${PIPESTATUS[0]}
+  timeout 2400 nunit-console Quatalia.Framework.Tests.dll -nologo -xml=TestResult.xml -runlist=$1 -timeout=600000 2>&1 | tee nunit.log
 }
-run_tests
 # Mono's LDAP client races when it disposes a connection, closing the socket and then aborting the
 # reader thread the close has just woken (README, "Active Directory under Mono"): a
-# NullReferenceException from Connection.shutdown, or the whole run aborted. Such a run is repeated (three times at most), and the last run's results stand.
+# NullReferenceException from Connection.shutdown, or the whole run aborted.
+RACE='Novell\.Directory\.Ldap\.Connection\.shutdown'
+# The failed tests of TestResult.xml, one a line: "race <name>" when the race failed it (or its
+# fixture's setup), else "other <name>".
+failed_tests() {
+  awk -v race="$RACE" '/<test-suite type="TestFixture"/ { fixture = 0 }
+    /<test-case .*success="False"/ { match($0, /name="[^"]*"/); name = substr($0, RSTART + 6, RLENGTH - 7); raced = fixture; next }
+    $0 ~ race { if (name != "") raced = 1; else fixture = 1 }
+    name != "" && /<\/test-case>/ { print (raced ? "race " : "other ") name; name = "" }' TestResult.xml
+}
+run_tests runlist.txt
+# A run the race aborted is repeated whole (three times at most).
 for again in 1 2 3; do
-  [ "$rc" != 0 ] && grep -qE "Novell\.Directory\.Ldap\.Connection\.shutdown|type:ThreadAbortException" nunit.log || break
-  echo "Mono's LDAP client raced on a disconnect: running the tests again"
-  run_tests
+  [ ! -f TestResult.xml ] && grep -qE "$RACE|type:ThreadAbortException" nunit.log || break
+  echo "Mono's LDAP client aborted the run: running the tests again"
+  run_tests runlist.txt
 done
-kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 attr() { grep -oE "<test-results [^>]*" TestResult.xml | grep -oE " $1=\"[0-9]+\"" | grep -oE '[0-9]+'; }
 if [ -f TestResult.xml ]; then
-  total=$(attr total); errors=$(attr errors); failures=$(attr failures)
-  failed=$((errors + failures)); passed=$((total - failed))
+  total=$(attr total)
+  failed_tests > failed.txt
+  failed=$(grep -c '^other ' failed.txt)
+  # The tests the race failed run again by name (five times at most), each counted by its last run;
+  # every other failure stands.
+  for again in 1 2 3 4 5; do
+    grep '^race ' failed.txt | cut -d' ' -f2- > rerun.txt
+    [ -s rerun.txt ] || break
+    echo "Mono's LDAP client raced on a disconnect: running $(wc -l < rerun.txt) test(s) again"
+    run_tests rerun.txt
+    [ -f TestResult.xml ] && failed_tests > failed.txt && failed=$((failed + $(grep -c '^other ' failed.txt)))
+  done
+  failed=$((failed + $(grep -c '^race ' failed.txt)))
+  passed=$((total - failed))
 else
   passed=0; failed=1
 fi
+kill $STUB 2>/dev/null; wait $STUB 2>/dev/null
 
 # PowerShellObjectTemplates runs in PowerShell 7 (the dotnet tool, installed by .ci/run into /opt/pwsh).
 PWSH=$(command -v pwsh || echo /opt/pwsh/pwsh)
@@ -79,4 +100,4 @@ else
   failed=$((failed + 1))
 fi
 echo "$passed passed, $failed failed"
-[ "$rc" = 0 ] && [ "$failed" = 0 ]
+[ "$failed" = 0 ]

@@ -554,7 +554,10 @@ namespace ActiveDirectoryServices
                         AuthenticationType);
                     try
                     {
-                        userEntry.MoveTo(newLocationEntry);
+                        // The relative name is given escaped, as at creation: Mono otherwise builds the
+                        // new DN from the entry's unescaped Name.
+                        userEntry.MoveTo(newLocationEntry, string.Format(FORMAT_CN, PrepareCN(
+                            AttributeValueFor(userEntry, ActiveDirectoryConfigurationHandler.CommonName))));
 
                         // The DN is read again after the move because the parent part of it has
                         // changed.

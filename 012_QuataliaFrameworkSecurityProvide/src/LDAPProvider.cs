@@ -138,7 +138,7 @@ namespace Quatalia.Framework.SecurityProviders
             catch (Exception)
             {
                 // Windows reports a GUID it cannot find as DirectoryServicesCOMException; Mono
-                // cannot open a <GUID=...> path at all and fails with its own LDAP exception.
+                // reports it with its own LDAP exception, and has no DirectoryEntry.Guid at all.
                 user = null;
             }
 

@@ -147,11 +147,18 @@ namespace DirectoryJobs
 			UserService service = new UserService(CONNECTION_STRING);
 			ActiveDirectoryUser user = new ActiveDirectoryUser();
 			user.SamAccountName = "TestAuth.NUnit";
-			for (int attempt = 0; attempt < new DomainPolicy(CONNECTION_STRING).LockoutThreshold; attempt++)
-				authentication.AuthenticateUserWith(user.SamAccountName, "Wrong.Password1");
-			Console.WriteLine("after bad passwords: locked {0}, bad passwords {1}, right password accepted {2}", service.IsAccountLockedFor(user),
-				service.BadPasswordCountFor(user), authentication.AuthenticateUserWith(user.SamAccountName, "Password1"));
-			service.UnLockAccountFor(user);
+			int threshold = new DomainPolicy(CONNECTION_STRING).LockoutThreshold;
+			try
+			{
+				for (int attempt = 0; attempt < threshold; attempt++)
+					authentication.AuthenticateUserWith(user.SamAccountName, "Wrong.Password1");
+				Console.WriteLine("after bad passwords: locked {0}, bad passwords {1}, right password accepted {2}", service.IsAccountLockedFor(user),
+					service.BadPasswordCountFor(user), authentication.AuthenticateUserWith(user.SamAccountName, "Password1"));
+			}
+			finally
+			{
+				service.UnLockAccountFor(user);
+			}
 			Console.WriteLine("after unlocking: locked {0}, right password accepted {1}", service.IsAccountLockedFor(user),
 				authentication.AuthenticateUserWith(user.SamAccountName, "Password1"));
 		}
