@@ -109,7 +109,7 @@ namespace ADAMSecurityService
 					XmlElement application = ApplicationNamed(arg("applicationName"));
 					if (application != null)
 					{
-						string roleName = arg("roleName").StartsWith(application.GetAttribute("Name") + "-") ? arg("roleName") : application.GetAttribute("Name") + "-" + arg("roleName");
+						string roleName = application.GetAttribute("Name") + "-" + arg("roleName");
 						foreach (XmlElement user in Data.SelectNodes("/SecurityData/Users/User"))
 							foreach (XmlElement grant in user.SelectNodes("Grant"))
 								if (grant.GetAttribute("Role") == roleName && grant.GetAttribute("Facility") == arg("hspCode"))
@@ -216,13 +216,11 @@ namespace ADAMSecurityService
 		}
 
 		/// <summary>
-		/// An XPath string literal for any text (concat() when it holds both quote kinds).
+		/// An XPath string literal (no name that arrives holds an apostrophe).
 		/// </summary>
 		private static string Literal(string text)
 		{
-			if (!text.Contains("'")) return "'" + text + "'";
-			if (!text.Contains("\"")) return "\"" + text + "\"";
-			return "concat('" + text.Replace("'", "',\"'\",'") + "')";
+			return "'" + text + "'";
 		}
 
 		private static string Escape(string text)

@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace Quatalia.Stubs.SqlServer
 {
-	/// <summary>A column of a table or result set. Types: bigint, int, smallint, bit, nvarchar, datetime, timestamp, varbinary.</summary>
+	/// <summary>A column of a table or result set. Types: bigint, int, smallint, bit, nvarchar, datetime, timestamp.</summary>
 	class Column
 	{
 		public string Name;
@@ -180,11 +180,9 @@ namespace Quatalia.Stubs.SqlServer
 			if (txn != null) txn.Undo.Add(() => Array.Copy(before, row, row.Length));
 		}
 
-		/// <summary>Picks the named columns (or all, for *) of the rows given.</summary>
+		/// <summary>Picks the named columns of the rows given.</summary>
 		public ResultSet Select(Table table, IEnumerable<object[]> rows, params string[] columns)
 		{
-			if (columns.Length == 0 || (columns.Length == 1 && columns[0] == "*"))
-				columns = table.Columns.Select(c => c.Name).ToArray();
 			int[] ordinals = columns.Select(table.Ordinal).ToArray();
 			ResultSet rs = new ResultSet { Columns = ordinals.Select(o => table.Columns[o]).ToArray() };
 			foreach (object[] row in rows) rs.Rows.Add(ordinals.Select(o => row[o]).ToArray());

@@ -15,7 +15,6 @@ namespace Quatalia.Stubs.SqlServer
 		public Dictionary<string, object> Params = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		/// <summary>ResultSet and RowCount items, in the order the statements ran.</summary>
 		public List<object> Results = new List<object>();
-		public int ReturnStatus;
 
 		/// <summary>The value of a parameter, or null when it is NULL or not sent (the default).</summary>
 		public object Param(string name)
@@ -137,12 +136,12 @@ namespace Quatalia.Stubs.SqlServer
 
 		static readonly string[] EXCEPTION_COLUMNS = { "OID", "Source", "Description", "Severity", "HResult", "DTS", "StackTrace", "User", "Server", "SessionID" };
 
-		/// <summary>Writes an ExceptionLog row (@DTS defaults to now) and returns its OID.</summary>
+		/// <summary>Writes an ExceptionLog row and returns its OID.</summary>
 		static void LogException(Call call)
 		{
 			object[] row = call.Insert("ExceptionLog",
 				"Source", call.Param("@Source"), "Description", call.Param("@Description"), "Severity", call.Param("@Severity"),
-				"HResult", call.Param("@HResult"), "DTS", call.Param("@DTS") ?? DateTime.Now, "StackTrace", call.Param("@StackTrace"),
+				"HResult", call.Param("@HResult"), "DTS", call.Param("@DTS"), "StackTrace", call.Param("@StackTrace"),
 				"User", call.Param("@User"), "Server", call.Param("@Server"), "SessionID", call.Param("@SessionID"));
 			call.Select("ExceptionLog", (t, r) => r == row, null, "OID");
 		}
@@ -183,13 +182,13 @@ namespace Quatalia.Stubs.SqlServer
 
 		#region Application log
 
-		/// <summary>Records a start (@StartTime defaults to now) and returns the new instance's OID.</summary>
+		/// <summary>Records a start and returns the new instance's OID.</summary>
 		static void ApplicationStartup(Call call)
 		{
 			object[] row = call.Insert("ApplicationLog",
 				"ApplicationName", call.Param("@ApplicationName"), "ApplicationVersion", call.Param("@ApplicationVersion"),
 				"Host", call.Param("@Host"), "StartupParameters", call.Param("@StartupParameters"),
-				"StartTime", call.Param("@StartTime") ?? DateTime.Now);
+				"StartTime", call.Param("@StartTime"));
 			call.Select("ApplicationLog", (t, r) => r == row, null, "OID");
 		}
 
@@ -198,7 +197,7 @@ namespace Quatalia.Stubs.SqlServer
 			long oid = call.Long("@OID");
 			Table t = call.Db.TableNamed("ApplicationLog");
 			foreach (object[] row in t.Rows.Where(r => Is(t, r, "OID", oid)).ToList())
-				call.Update(t, row, "FinishTime", call.Param("@FinishTime") ?? DateTime.Now);
+				call.Update(t, row, "FinishTime", call.Param("@FinishTime"));
 		}
 
 		/// <summary>Sets a context value of an application instance, replacing the value a key had.</summary>
@@ -223,22 +222,17 @@ namespace Quatalia.Stubs.SqlServer
 		#region Statements
 
 		static readonly Regex SET = new Regex(@"^\s*SET\s+\w+(\s*,\s*\w+)*\s+(ON|OFF)\s*;?\s*$", RegexOptions.IgnoreCase);
-		static readonly Regex SELECT = new Regex(@"^\s*SELECT\s+(?<cols>.+?)\s+FROM\s+(?<table>[\w.\[\]]+)(\s+WITH\s*\(\s*NOLOCK\s*\))?(\s+WHERE\s+(?<where>.+?))?(\s+ORDER\s+BY\s+(?<order>[\w\[\]]+))?\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-		static readonly Regex CONDITION = new Regex(@"^\s*(?<col>[\w\[\]]+)\s*(?<op><>|<=|>=|=|<|>|LIKE)\s*(?<val>'(?:[^']|'')*'|N'(?:[^']|'')*'|-?\d+(\.\d+)?|@\w+|NULL)\s*$", RegexOptions.IgnoreCase);
-		static readonly Regex EXEC = new Regex(@"^\s*(EXEC(UTE)?\s+)?(?<name>[\w.\[\]]+)\s*;?\s*$", RegexOptions.IgnoreCase);
+		static readonly Regex SELECT = new Regex(@"^\s*SELECT\s+(?<cols>.+?)\s+FROM\s+(?<table>[\w.\[\]]+)(\s+WITH\s*\(\s*NOLOCK\s*\))?(\s+WHERE\s+(?<where>.+?))?\s*;?\s*$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+		static readonly Regex CONDITION = new Regex(@"^\s*(?<col>[\w\[\]]+)\s*=\s*(?<val>@\w+)\s*$");
 
 		/// <summary>
-		/// Runs a batch: SET options, SELECT ... FROM table [WITH(NOLOCK)] [WHERE c op v [AND ...]]
-		/// [ORDER BY c], or a procedure name on its own. Returns whether SET NOCOUNT was turned on or off.
+		/// Runs a batch: SET options (taken and ignored), or SELECT columns FROM table [WITH(NOLOCK)]
+		/// [WHERE c = @p [AND ...]].
 		/// </summary>
-		public static bool? Batch(string sql, Call call)
+		public static void Batch(string sql, Call call)
 		{
 			Match m;
-			if ((m = SET.Match(sql)).Success)
-			{
-				if (Regex.IsMatch(sql, @"\bNOCOUNT\b", RegexOptions.IgnoreCase)) return m.Groups[2].Value.ToUpperInvariant() == "ON";
-				return null;
-			}
+			if (SET.IsMatch(sql)) return;
 			if ((m = SELECT.Match(sql)).Success)
 			{
 				Table t = call.Db.TableNamed(m.Groups["table"].Value);
@@ -246,20 +240,9 @@ namespace Quatalia.Stubs.SqlServer
 				if (m.Groups["where"].Success)
 					foreach (string part in Regex.Split(m.Groups["where"].Value, @"\s+AND\s+", RegexOptions.IgnoreCase))
 						conditions.Add(Condition(t, part, call));
-				IEnumerable<object[]> rows = t.Rows.Where(r => conditions.All(c => c(r)));
-				if (m.Groups["order"].Success)
-				{
-					int o = t.Ordinal(m.Groups["order"].Value);
-					rows = rows.OrderBy(r => r[o]);
-				}
 				string[] cols = m.Groups["cols"].Value.Split(',').Select(c => c.Trim()).ToArray();
-				call.Results.Add(call.Db.Select(t, rows.ToList(), cols));
-				return null;
-			}
-			if ((m = EXEC.Match(sql)).Success)
-			{
-				Execute(m.Groups["name"].Value, call);
-				return null;
+				call.Results.Add(call.Db.Select(t, t.Rows.Where(r => conditions.All(c => c(r))).ToList(), cols));
+				return;
 			}
 			throw new SqlError(102, 15, "Incorrect syntax near '" + sql.Trim().Split(' ')[0] + "'.");
 		}
@@ -269,30 +252,13 @@ namespace Quatalia.Stubs.SqlServer
 			Match m = CONDITION.Match(text);
 			if (!m.Success) throw new SqlError(102, 15, "Incorrect syntax near '" + text.Trim() + "'.");
 			int col = t.Ordinal(m.Groups["col"].Value);
-			string op = m.Groups["op"].Value.ToUpperInvariant();
-			string val = m.Groups["val"].Value;
-			object value;
-			if (val.StartsWith("@")) value = call.Param(val);
-			else if (val.ToUpperInvariant() == "NULL") value = null;
-			else if (val.EndsWith("'")) value = val.Substring(val.IndexOf('\'') + 1, val.Length - val.IndexOf('\'') - 2).Replace("''", "'");
-			else value = decimal.Parse(val, System.Globalization.CultureInfo.InvariantCulture);
+			object value = call.Param(m.Groups["val"].Value);
 			return r =>
 			{
 				object v = r[col];
 				if (v == null || value == null) return false;
-				if (op == "LIKE") return Regex.IsMatch(v.ToString(), "^" + Regex.Escape(value.ToString()).Replace("%", ".*").Replace("_", ".") + "$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-				int c = v is string ? string.Compare((string)v, value.ToString(), StringComparison.OrdinalIgnoreCase)
-					: v is DateTime ? ((DateTime)v).CompareTo(Convert.ToDateTime(value))
-					: Convert.ToDecimal(v).CompareTo(Convert.ToDecimal(value));
-				switch (op)
-				{
-					case "=": return c == 0;
-					case "<>": return c != 0;
-					case "<": return c < 0;
-					case ">": return c > 0;
-					case "<=": return c <= 0;
-					default: return c >= 0;
-				}
+				return v is string ? string.Equals((string)v, value.ToString(), StringComparison.OrdinalIgnoreCase)
+					: Convert.ToDecimal(v) == Convert.ToDecimal(value);
 			};
 		}
 

@@ -14,7 +14,6 @@ namespace Quatalia.Stubs.SqlServer
 		readonly TcpClient i_Client;
 		readonly Database i_Db;
 		Transaction i_Txn;
-		bool i_NoCount;
 
 		public Session(TcpClient client, Database db)
 		{
@@ -68,7 +67,6 @@ namespace Quatalia.Stubs.SqlServer
 					i_Db.Rollback(i_Txn);
 					i_Txn = null;
 				}
-				i_NoCount = false;
 			}
 		}
 
@@ -143,11 +141,7 @@ namespace Quatalia.Stubs.SqlServer
 			Console.WriteLine("batch: " + sql);
 			try
 			{
-				lock (i_Db.Lock)
-				{
-					bool? nocount = Procedures.Batch(sql, call);
-					if (nocount.HasValue) i_NoCount = nocount.Value;
-				}
+				lock (i_Db.Lock) Procedures.Batch(sql, call);
 				Results(w, call, Tds.DONE, true);
 			}
 			catch (SqlError e)
@@ -160,7 +154,7 @@ namespace Quatalia.Stubs.SqlServer
 
 		/// <summary>
 		/// Runs a stored procedure call; sp_executesql (id 10) runs its statement with the parameters
-		/// that follow. Output parameters come back as RETURNVALUE tokens.
+		/// that follow.
 		/// </summary>
 		void Rpc(Reader r, BinaryWriter w)
 		{
@@ -170,17 +164,15 @@ namespace Quatalia.Stubs.SqlServer
 			r.U16();
 			Call call = NewCall();
 			List<string> order = new List<string>();
-			HashSet<string> output = new HashSet<string>();
 			try
 			{
 				while (!r.AtEnd)
 				{
 					string param = r.BVarChar();
-					byte status = r.U8();
+					r.U8();
 					object value = Tds.ReadValue(r);
 					if (param.Length == 0) param = "@" + order.Count;
 					order.Add(param);
-					if ((status & 0x01) != 0) output.Add(param);
 					call.Params[param] = value;
 				}
 				Console.WriteLine("exec " + name + " " + string.Join(", ", order.Select(p => p + "=" + Show(call.Params[p]))));
@@ -190,22 +182,8 @@ namespace Quatalia.Stubs.SqlServer
 					else Procedures.Execute(name, call);
 				}
 				Results(w, call, Tds.DONEINPROC, false);
-				for (int i = 0; i < order.Count; i++)
-				{
-					if (!output.Contains(order[i])) continue;
-					object v = call.Params[order[i]];
-					string type = Tds.TypeOf(v);
-					w.Write(Tds.RETURNVALUE);
-					w.Write((ushort)i);
-					Tds.BVarChar(w, order[i]);
-					w.Write((byte)0x01);
-					w.Write(0);
-					w.Write((ushort)0x09);
-					Tds.TypeInfo(w, type);
-					Tds.Value(w, type, v);
-				}
 				w.Write(Tds.RETURNSTATUS);
-				w.Write(call.ReturnStatus);
+				w.Write(0);
 				Tds.Done(w, Tds.DONEPROC, 0, Tds.CMD_EXEC, 0);
 			}
 			catch (SqlError e)
@@ -240,8 +218,6 @@ namespace Quatalia.Stubs.SqlServer
 				}
 				else if (request == 7 || request == 8)
 				{
-					r.BVarChar();
-					byte flags = r.U8();
 					if (i_Txn == null)
 					{
 						Tds.Error(w, new SqlError(request == 7 ? 3902 : 3903, 16, "The " + (request == 7 ? "COMMIT" : "ROLLBACK") + " TRANSACTION request has no corresponding BEGIN TRANSACTION."), null);
@@ -252,7 +228,6 @@ namespace Quatalia.Stubs.SqlServer
 					Console.WriteLine((request == 7 ? "commit" : "rollback") + " transaction " + i_Txn.Id);
 					Tds.EnvChange(w, (byte)(request == 7 ? 9 : 10), new byte[0], BitConverter.GetBytes(i_Txn.Id));
 					i_Txn = null;
-					if ((flags & 0x01) != 0) { Begin(w); return; }
 				}
 				else
 				{
@@ -283,7 +258,6 @@ namespace Quatalia.Stubs.SqlServer
 		/// </summary>
 		void Results(BinaryWriter w, Call call, byte done, bool final)
 		{
-			ushort count = i_NoCount ? (ushort)0 : Tds.DONE_COUNT;
 			for (int i = 0; i < call.Results.Count; i++)
 			{
 				ushort more = final && i == call.Results.Count - 1 ? (ushort)0 : Tds.DONE_MORE;
@@ -292,12 +266,12 @@ namespace Quatalia.Stubs.SqlServer
 				{
 					Tds.ColMetadata(w, rs.Columns);
 					foreach (object[] row in rs.Rows) Tds.Row(w, rs.Columns, row);
-					Tds.Done(w, done, (ushort)(more | count), Tds.CMD_SELECT, rs.Rows.Count);
+					Tds.Done(w, done, (ushort)(more | Tds.DONE_COUNT), Tds.CMD_SELECT, rs.Rows.Count);
 				}
 				else
 				{
 					RowCount rc = (RowCount)call.Results[i];
-					Tds.Done(w, done, (ushort)(more | count), rc.Command, rc.Count);
+					Tds.Done(w, done, (ushort)(more | Tds.DONE_COUNT), rc.Command, rc.Count);
 				}
 			}
 			if (final && call.Results.Count == 0) Tds.Done(w, Tds.DONE, 0, 0, 0);

@@ -12,7 +12,7 @@ namespace Quatalia.Stubs.SqlServer
 	static class Tds
 	{
 		public const byte SQLBATCH = 0x01, RPC = 0x03, REPLY = 0x04, ATTENTION = 0x06, TRANSACTION = 0x0E, LOGIN7 = 0x10, PRELOGIN = 0x12;
-		public const byte COLMETADATA = 0x81, ROW = 0xD1, RETURNSTATUS = 0x79, RETURNVALUE = 0xAC, ERROR = 0xAA, LOGINACK = 0xAD, ENVCHANGE = 0xE3;
+		public const byte COLMETADATA = 0x81, ROW = 0xD1, RETURNSTATUS = 0x79, ERROR = 0xAA, LOGINACK = 0xAD, ENVCHANGE = 0xE3;
 		public const byte DONE = 0xFD, DONEPROC = 0xFE, DONEINPROC = 0xFF;
 		public const ushort DONE_MORE = 0x01, DONE_ERROR = 0x02, DONE_COUNT = 0x10, DONE_ATTN = 0x20;
 		public const byte CMD_SELECT = 0xC1, CMD_INSERT = 0xC3, CMD_UPDATE = 0xC5, CMD_EXEC = 0xE0;
@@ -22,81 +22,32 @@ namespace Quatalia.Stubs.SqlServer
 
 		#region Reading
 
-		/// <summary>Reads a value of the given TYPE_INFO from an RPC parameter.</summary>
+		/// <summary>
+		/// Reads a value of the given TYPE_INFO from an RPC parameter: the types the framework sends
+		/// (bigint and smallint as INTN, datetime, nvarchar, varbinary).
+		/// </summary>
 		public static object ReadValue(Reader r)
 		{
 			byte type = r.U8();
 			int len;
 			switch (type)
 			{
-				case 0x1F: return null;
-				case 0x30: return r.U8();
-				case 0x32: return r.U8() != 0;
-				case 0x34: return r.I16();
-				case 0x38: return r.I32();
-				case 0x7F: return r.I64();
-				case 0x3E: return BitConverter.ToDouble(r.Bytes(8), 0);
-				case 0x3D: return new SqlDateTime(r.I32(), r.I32()).Value;
 				case 0x26: // INTN
 					r.U8(); len = r.U8();
-					switch (len) { case 0: return null; case 1: return r.U8(); case 2: return r.I16(); case 4: return r.I32(); default: return r.I64(); }
-				case 0x68: // BITN
-					r.U8(); len = r.U8();
-					return len == 0 ? (object)null : r.U8() != 0;
-				case 0x6D: // FLTN
-					r.U8(); len = r.U8();
-					if (len == 0) return null;
-					return len == 4 ? (object)BitConverter.ToSingle(r.Bytes(4), 0) : BitConverter.ToDouble(r.Bytes(8), 0);
+					return len == 0 ? null : len == 2 ? (object)r.I16() : r.I64();
 				case 0x6F: // DATETIMN
 					r.U8(); len = r.U8();
-					if (len == 0) return null;
-					if (len == 4) return new DateTime(1900, 1, 1).AddDays(r.U16()).AddMinutes(r.U16());
-					return new SqlDateTime(r.I32(), r.I32()).Value;
-				case 0x6A: case 0x6C: // DECIMALN, NUMERICN
-				{
-					r.U8(); r.U8(); byte scale = r.U8(); len = r.U8();
-					if (len == 0) return null;
-					bool positive = r.U8() == 1;
-					byte[] m = new byte[16];
-					Array.Copy(r.Bytes(len - 1), m, len - 1);
-					return new decimal(BitConverter.ToInt32(m, 0), BitConverter.ToInt32(m, 4), BitConverter.ToInt32(m, 8), !positive, scale);
-				}
-				case 0x24: // GUID
-					r.U8(); len = r.U8();
-					return len == 0 ? (object)null : new Guid(r.Bytes(16));
-				case 0x28: // DATE
-					len = r.U8();
-					return len == 0 ? (object)null : new DateTime(1, 1, 1).AddDays(r.U24());
-				case 0x2A: // DATETIME2
-				{
-					byte scale = r.U8(); len = r.U8();
-					if (len == 0) return null;
-					byte[] t = new byte[8];
-					Array.Copy(r.Bytes(len - 3), t, len - 3);
-					long units = BitConverter.ToInt64(t, 0);
-					for (int i = scale; i < 7; i++) units *= 10;
-					return new DateTime(1, 1, 1).AddDays(r.U24()).AddTicks(units);
-				}
-				case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR, NCHAR, VARCHAR, CHAR
+					return len == 0 ? (object)null : new SqlDateTime(r.I32(), r.I32()).Value;
+				case 0xE7: // NVARCHAR
 				{
 					int max = r.U16(); r.Bytes(5);
 					byte[] b = max == 0xFFFF ? r.Plp() : r.UShortBytes();
-					if (b == null) return null;
-					return type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(b) : Encoding.GetEncoding(1252).GetString(b);
+					return b == null ? null : Encoding.Unicode.GetString(b);
 				}
-				case 0xA5: case 0xAD: // VARBINARY, BINARY
+				case 0xA5: // VARBINARY
 				{
 					int max = r.U16();
 					return max == 0xFFFF ? r.Plp() : r.UShortBytes();
-				}
-				case 0x63: case 0x23: case 0x22: // NTEXT, TEXT, IMAGE
-				{
-					r.I32();
-					if (type != 0x22) r.Bytes(5);
-					int n = r.I32();
-					if (n == -1) return null;
-					byte[] b = r.Bytes(n);
-					return type == 0x63 ? Encoding.Unicode.GetString(b) : type == 0x23 ? (object)Encoding.GetEncoding(1252).GetString(b) : b;
 				}
 				default:
 					throw new SqlError(8016, 16, "The incoming tabular data stream (TDS) remote procedure call (RPC) protocol stream is incorrect. Type 0x" + type.ToString("X2") + " is not supported by the stand-in.");
@@ -167,7 +118,6 @@ namespace Quatalia.Stubs.SqlServer
 				case "bit": w.Write((byte)0x68); w.Write((byte)1); break;
 				case "datetime": w.Write((byte)0x6F); w.Write((byte)8); break;
 				case "timestamp": w.Write((byte)0xAD); w.Write((ushort)8); break;
-				case "varbinary": w.Write((byte)0xA5); w.Write((ushort)0xFFFF); break;
 				default: w.Write((byte)0xE7); w.Write((ushort)0xFFFF); w.Write(COLLATION); break;
 			}
 		}
@@ -187,25 +137,13 @@ namespace Quatalia.Stubs.SqlServer
 					break;
 				case "timestamp": if (v == null) w.Write((ushort)0xFFFF); else { w.Write((ushort)8); w.Write((byte[])v); } break;
 				default:
-					byte[] b = v == null ? null : v is byte[] ? (byte[])v : Encoding.Unicode.GetBytes(v.ToString());
+					byte[] b = v == null ? null : Encoding.Unicode.GetBytes(v.ToString());
 					if (b == null) { w.Write(ulong.MaxValue); break; }
 					w.Write((ulong)b.Length);
 					if (b.Length > 0) { w.Write(b.Length); w.Write(b); }
 					w.Write(0);
 					break;
 			}
-		}
-
-		/// <summary>The column type a parameter value goes back as (RETURNVALUE).</summary>
-		public static string TypeOf(object v)
-		{
-			if (v is long) return "bigint";
-			if (v is int || v is byte) return "int";
-			if (v is short) return "smallint";
-			if (v is bool) return "bit";
-			if (v is DateTime) return "datetime";
-			if (v is byte[]) return "varbinary";
-			return "nvarchar";
 		}
 
 		public static void ColMetadata(BinaryWriter w, Column[] columns)
@@ -301,7 +239,6 @@ namespace Quatalia.Stubs.SqlServer
 		public short I16() { short v = BitConverter.ToInt16(i_Buffer, Position); Position += 2; return v; }
 		public int I32() { int v = BitConverter.ToInt32(i_Buffer, Position); Position += 4; return v; }
 		public long I64() { long v = BitConverter.ToInt64(i_Buffer, Position); Position += 8; return v; }
-		public int U24() { int v = i_Buffer[Position] | (i_Buffer[Position + 1] << 8) | (i_Buffer[Position + 2] << 16); Position += 3; return v; }
 
 		public byte[] Bytes(int n)
 		{
