@@ -64,7 +64,7 @@ failed_tests() {
 run_tests runlist.txt
 # A run the race aborted is repeated whole (three times at most).
 for again in 1 2 3; do
-  [ ! -f TestResult.xml ] && grep -qE "$RACE|type:ThreadAbortException" nunit.log || break
+  [ ! -f TestResult.xml ] && grep -qE "Novell\.Directory\.Ldap\.Connection|type:ThreadAbortException" nunit.log || break
   echo "Mono's LDAP client aborted the run: running the tests again"
   run_tests runlist.txt
 done
