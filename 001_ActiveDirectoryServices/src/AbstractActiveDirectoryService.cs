@@ -75,8 +75,8 @@ using Quatalia.Framework.Domain.Parties;
 
             /// <summary>
             /// Splits "Key=Value;Key=Value" text. Keys must match the constants exactly, with
-            /// surrounding spaces trimmed. Unknown keys and parts without exactly one '=' are
-            /// ignored, and fields not named keep their earlier values.
+            /// surrounding spaces trimmed. Unknown keys and parts without an '=' are ignored, and
+            /// fields not named keep their earlier values.
             /// </summary>
             private void ParseConnectionString(string connectionString)
             {
@@ -91,13 +91,12 @@ using Quatalia.Framework.Domain.Parties;
 
                 foreach (string part in parts)
                 {
-                    keyValuePair = part.Split(CONNECTION_STRING_KEY_VALUE_PAIR_SEPARATOR);
+                    keyValuePair = part.Split(CONNECTION_STRING_KEY_VALUE_PAIR_SEPARATOR, 2);
 
                     key = null;
                     value = null;
 
-                    // A value that contains '=' splits into more than two pieces, so that whole
-                    // part is skipped.
+                    // The value is everything after the first '=', so a password may contain '='.
                     if (keyValuePair.Length == 2)
                     {
                         key = keyValuePair[0].Trim();
@@ -229,9 +228,11 @@ using Quatalia.Framework.Domain.Parties;
             public AbstractActiveDirectoryService(string domainName, string activeDirectoryUserName, string password)
                 : this()
             {
-                // Values go through the same format and parser. A value containing ';' or '='
-                // would split or skip its part when parsed.
-                this.ConnectionString = string.Format(CONNECTION_STRING_FORMAT, domainName, activeDirectoryUserName, password, this.AuthenticationType.ToString());
+                // Values are stored directly, so ';' or '=' inside them are kept as given. Empty
+                // values become null, as when parsed.
+                this.DomainName = PrepareValue(domainName);
+                this.ActiveDirectoryUserName = PrepareValue(activeDirectoryUserName);
+                this.Password = PrepareValue(password);
             }
 
             #endregion
