@@ -1,6 +1,7 @@
 #region Namespaces
 
 using System;
+using System.Globalization;
 using NUnit.Framework;
 using Rhino.Mocks;
 using System.DirectoryServices;
@@ -15,16 +16,16 @@ namespace ActiveDirectoryServices
         #region Constants
 
         /// <summary>
-        /// DateTime.Parse reads these with the current culture, so a culture that puts the day
-        /// first can read the first two dates as January 4 and January 5.
+        /// DateTime.Parse reads these with the invariant culture, so they are read month first
+        /// whatever the current culture of the machine.
         /// </summary>
-        private readonly DateTime ACCOUNT_EXPIRATION_DATE = DateTime.Parse("4/1/2010");
-        private readonly DateTime ACCOUNT_EXPIRATION_DATE_CHANGE = DateTime.Parse("5/1/2010");
+        private readonly DateTime ACCOUNT_EXPIRATION_DATE = DateTime.Parse("4/1/2010", CultureInfo.InvariantCulture);
+        private readonly DateTime ACCOUNT_EXPIRATION_DATE_CHANGE = DateTime.Parse("5/1/2010", CultureInfo.InvariantCulture);
         /// <summary>
-        /// 12/31/2010 has no valid reading with the day first, so Parse throws under such a culture
-        /// and fixture setup fails.
+        /// 12/31/2010 has no valid reading with the day first, so it is parsed with the invariant
+        /// culture to keep fixture setup independent of the machine's culture.
         /// </summary>
-        private readonly DateTime PASSWORD_EXPIRATION_DATE = DateTime.Parse("12/31/2010");
+        private readonly DateTime PASSWORD_EXPIRATION_DATE = DateTime.Parse("12/31/2010", CultureInfo.InvariantCulture);
 
         /// <summary>
         /// Nonzero so the test can tell a passed-through count from the zero used everywhere else.
