@@ -62,12 +62,12 @@ namespace ActiveDirectoryServices {
 		}
 
 		/// <summary>
-		/// Equality uses FailoverOrder only: two different domains with the same order are equal,
-		/// while GetHashCode differs between them.
+		/// Equality uses FailoverOrder and DomainName, matching CompareTo and GetHashCode.
 		/// </summary>
 		public bool Equals(ActiveDirectoryConnectionString otherConnectionString) {
 			if (otherConnectionString != null) {
-				return otherConnectionString.FailoverOrder == this.FailoverOrder;
+				return otherConnectionString.FailoverOrder == this.FailoverOrder
+					&& string.Equals(otherConnectionString.DomainName, this.DomainName);
 			}
 			return base.Equals(otherConnectionString);
 		}
@@ -177,9 +177,9 @@ namespace ActiveDirectoryServices {
 			connectionString = connectionString.Trim(CONNECTION_STRING_MAIN_PARTS_SEPARATOR);
 			string[] connectionStringParts = connectionString.Split(CONNECTION_STRING_MAIN_PARTS_SEPARATOR);
 			foreach (string part in connectionStringParts) {
-				string[] keyValuePair = part.Split(CONNECTION_STRING_KEY_VALUE_PAIR_SEPARATOR);
-				// Parts without exactly one '=' are silently dropped, so a value containing '='
-				// (such as a password) is lost. A repeated key keeps its last value.
+				string[] keyValuePair = part.Split(CONNECTION_STRING_KEY_VALUE_PAIR_SEPARATOR, 2);
+				// Parts without an '=' are silently dropped; the value is everything after the
+				// first '=' (so a password may contain '='). A repeated key keeps its last value.
 				if (keyValuePair.Length == 2) {
 					parts[PrepareValue(keyValuePair[0])] = PrepareValue(keyValuePair[1]);
 				}
