@@ -378,7 +378,7 @@ namespace ActiveDirectoryServices
 		private void BuildGroup( Group aGroup, SearchResult result )
 		{
 			aGroup.ADsPath = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.ADsPath );
-			aGroup.GroupName = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.UPN );
+			aGroup.GroupName = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.SamAccountName );
 			aGroup.DistinguishedName = AttributeValueFor( result, this.ActiveDirectoryConfigurationHandler.DistinguishedName );
 		}
 
@@ -476,7 +476,7 @@ namespace ActiveDirectoryServices
 			properties[ 0 ] = this.ActiveDirectoryConfigurationHandler.DisplayName;
 			properties[ 1 ] = this.ActiveDirectoryConfigurationHandler.DistinguishedName;
 			properties[ 2 ] = this.ActiveDirectoryConfigurationHandler.GroupStatus;
-			properties[ 3 ] = this.ActiveDirectoryConfigurationHandler.UPN;
+			properties[ 3 ] = this.ActiveDirectoryConfigurationHandler.SamAccountName;
 			return properties;
 		}
 
