@@ -287,7 +287,7 @@ namespace Quatalia.Framework.Domain.Collections.Generic
         private void VerifySortingByName(int expectedComparisonResult)
         {
             // The loop compares neighbouring pairs, so the bound must keep i + 1 inside the list.
-            for (int i = 0; i < CollectionToSort.Count - 2; i++)
+            for (int i = 0; i < CollectionToSort.Count - 1; i++)
             {
                 TestModel model1 = CollectionToSort[i];
                 TestModel model2 = CollectionToSort[i + 1];
@@ -300,7 +300,7 @@ namespace Quatalia.Framework.Domain.Collections.Generic
 
         private void VerifySortingByParentName(int expectedComparisonResult)
         {
-            for (int i = 0; i < CollectionToSort.Count - 2; i++)
+            for (int i = 0; i < CollectionToSort.Count - 1; i++)
             {
                 TestModel model1 = CollectionToSort[i];
                 TestModel model2 = CollectionToSort[i + 1];
@@ -311,7 +311,7 @@ namespace Quatalia.Framework.Domain.Collections.Generic
 
         private void VerifySortingByParentNameAndName(int parentNameResult, int nameResult)
         {
-            for (int i = 0; i < CollectionToSort.Count - 2; i++)
+            for (int i = 0; i < CollectionToSort.Count - 1; i++)
             {
                 TestModel model1 = CollectionToSort[i];
                 TestModel model2 = CollectionToSort[i + 1];
