@@ -54,9 +54,9 @@ namespace Quatalia.Framework.Domain.Collections
 			Milestone toCompare = obj as Milestone;
 			if( toCompare != null )
 			{
-				// Value must not be null, because it is dereferenced here and in GetHashCode. The
-				// default constructor does store null.
-				isEqual = this.Value.Equals( toCompare.Value ) && this.OccurredAt.Equals( toCompare.OccurredAt );
+				// Value may be null, because the default constructor stores null, so it is
+				// compared with the static object.Equals here and not dereferenced.
+				isEqual = object.Equals( this.Value, toCompare.Value ) && this.OccurredAt.Equals( toCompare.OccurredAt );
 			}
 
 			return isEqual;
@@ -66,7 +66,7 @@ namespace Quatalia.Framework.Domain.Collections
 		{
 			// Equal milestones give equal hashes, because both the XOR here and Equals use the
 			// same two fields.
-			return this.Value.GetHashCode() ^ this.OccurredAt.GetHashCode();
+			return ( this.Value == null ? 0 : this.Value.GetHashCode() ) ^ this.OccurredAt.GetHashCode();
 		}
 		#endregion
 
