@@ -13,7 +13,7 @@ namespace Quatalia.Framework.Domain.Collections
     {
         #region Constants
         private const string EFFECTIVITY_FORMAT = "Start {0} --- End {1}";
-        private const string DATE_FORMAT = "yyyy-MM-dd hh.mm.ss:fff";
+        private const string DATE_FORMAT = "yyyy-MM-dd HH.mm.ss:fff";
         private const string PROPERTY_FORMAT = "Value {0}, Effectivity {1}";
         #endregion
 
@@ -64,7 +64,7 @@ namespace Quatalia.Framework.Domain.Collections
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return ToString().GetHashCode();
         }
 
         public TemporalProperty JoinWith(TemporalProperty property)
