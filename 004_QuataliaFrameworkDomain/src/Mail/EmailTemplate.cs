@@ -30,26 +30,35 @@ namespace Quatalia.Framework.Domain.Mail
 		public TemplateTag AddTag( TemplateTag aTag )
 		{
 			// Hashtable.Add throws ArgumentException on a duplicate name, so each tag name can be
-			// added only once. This needs an instance built by the full constructor, because the
-			// default one leaves primTags null.
+			// added only once. Both constructors create the tag table.
 			this.primTags.Add( aTag.Name, aTag );
 
 			return aTag;
 		}
 
 		/// <summary>
-		/// Substitution overwrites Subject and Body on this template, so a second call finds the
-		/// tags already replaced. Tags are replaced in Hashtable order, which is not defined.
+		/// Substitution works on Subject and Body of this template and restores them afterwards,
+		/// so the template can be reused. Tags are replaced in Hashtable order, which is not defined.
 		/// </summary>
 		public MailMessage SubstituteWith( Hashtable substitutions )
 		{
 			MailMessage message = new MailMessage();
+			string originalSubject = Subject;
+			string originalBody = Body;
 
-			SubstituteSubjectWith( substitutions );
-			message.Subject = Subject;
+			try
+			{
+				SubstituteSubjectWith( substitutions );
+				message.Subject = Subject;
 
-			SubstituteBodyWith( substitutions );
-			message.Body = Body;
+				SubstituteBodyWith( substitutions );
+				message.Body = Body;
+			}
+			finally
+			{
+				Subject = originalSubject;
+				Body = originalBody;
+			}
 
 			return message;
 		}
@@ -150,6 +159,7 @@ namespace Quatalia.Framework.Domain.Mail
         #region Constructors and Initialization
         public EmailTemplate()
         {
+			this.primTags = new Hashtable();
         }
 
 		public EmailTemplate(long OID, string templateName, string description, string subject, string body, byte[] Timestamp) : base( OID, Timestamp )
