@@ -234,6 +234,7 @@ namespace Quatalia.Framework.Domain.Parties {
       // its type name.
       try{
         Assert.AreSame (anAddress, p.AddressFor (homeType.Description));
+        Assert.Fail ("Expected ContactURINotFoundException");
       }
       catch (ContactURINotFoundException) {
       }
@@ -243,6 +244,7 @@ namespace Quatalia.Framework.Domain.Parties {
       
       try {
         Assert.AreSame (anAddress, p.AddressFor (workType.Description));
+        Assert.Fail ("Expected ContactURINotFoundException");
       }
       catch (ContactURINotFoundException) {
       }
