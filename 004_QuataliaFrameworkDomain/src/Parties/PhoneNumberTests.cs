@@ -290,21 +290,21 @@ namespace Quatalia.Framework.Domain.Parties
 			PhoneNumber	contact			= new PhoneNumber();
 			contact.Parse(PHONE_NUMBER_SPACE);
 
-			Assert.AreEqual(COUNTRY_CODE, contact.CountryCode, COUNTRY_CODE);
-			Assert.AreEqual(AREA_CODE, contact.AreaCode, AREA_CODE);
-			Assert.AreEqual(EXCHANGE, contact.Exchange, EXCHANGE);
-			Assert.AreEqual(LINE_NUMBER, contact.LineNumber, LINE_NUMBER);
-			Assert.AreEqual(EXTENSION, contact.Extension, EXTENSION);
+			Assert.AreEqual(US_COUNTRY_CODE, contact.CountryCode, "");
+			Assert.AreEqual(AREA_CODE, contact.AreaCode, "");
+			Assert.AreEqual(EXCHANGE, contact.Exchange, "");
+			Assert.AreEqual(LINE_NUMBER, contact.LineNumber, "");
+			Assert.AreEqual(EMPTY, contact.Extension, "");
 
 			// just one more few combos...
 			contact						= new PhoneNumber();
 			contact.Parse(INT_PHONE_NUMBER_EXT);
 
-			Assert.AreEqual(COUNTRY_CODE, contact.CountryCode, COUNTRY_CODE);
-			Assert.AreEqual(AREA_CODE, contact.AreaCode, AREA_CODE);
-			Assert.AreEqual(EXCHANGE, contact.Exchange, EXCHANGE);
-			Assert.AreEqual(LINE_NUMBER, contact.LineNumber, LINE_NUMBER);
-			Assert.AreEqual(EXTENSION, contact.Extension, EXTENSION);
+			Assert.AreEqual(COUNTRY_CODE, contact.CountryCode, "");
+			Assert.AreEqual(AREA_CODE, contact.AreaCode, "");
+			Assert.AreEqual(EXCHANGE, contact.Exchange, "");
+			Assert.AreEqual(LINE_NUMBER, contact.LineNumber, "");
+			Assert.AreEqual(EXTENSION, contact.Extension, "");
 		}
 
 		/// <summary>
