@@ -108,9 +108,8 @@ namespace Quatalia.Framework.Domain.Parties
         /// <returns>The current instance.</returns>
         public override PhoneNumber SetPhoneNumber(string text)
         {
-            // Stores the text without calling Parse, so the numeric parts keep whatever values
-            // they held before.
-            Text = text;
+            // Parses the text so the numeric parts always match the stored text.
+            Parse(text);
             return this;
         }
 
