@@ -71,17 +71,19 @@ namespace Quatalia.Framework.Domain.Text
         #region Object Overrides
         public override string ToString()
         {
-            return Value.ToString();
+            return (null == Value) ? String.Empty : Value;
         }
 
         public override bool Equals(object obj)
         {
-            return Value.Equals(obj);
+            PropertyString other = obj as PropertyString;
+
+            return (null != other) && String.Equals(Value, other.Value);
         }
 
         public override int GetHashCode()
         {
-            return Value.GetHashCode();
+            return (null == Value) ? 0 : Value.GetHashCode();
         }
         #endregion
         #endregion
