@@ -212,7 +212,7 @@ namespace Quatalia.Framework.Domain.Text
 
 		private const string REGEX_VALID_TOKEN = @"<%#.*#%>";
 		private const string REGEX_NAME = @"#.*?[:{}#]";
-		private const string REGEX_PROPERTY = @"\:.*?[{}#]";
+		private const string REGEX_PROPERTY = @"(?<!\{[^}]*)\:.*?[{}#]";
 		private const string REGEX_FORMAT = @"\{.*?}";
 
 #endregion
