@@ -494,9 +494,9 @@ namespace Quatalia.Framework.Domain.Threading {
 				}
 				RunningWorkers.Clear();
 			}
-			// This is true only if at least one worker was running. Abort() sets IsAborted
-			// afterwards regardless.
-			IsAborted = hasAborted;
+			// This becomes true if at least one worker was running, and an earlier true value is
+			// kept. Abort() sets IsAborted afterwards regardless.
+			IsAborted = IsAborted || hasAborted;
 		}
 
 		private void AbortMainThread() {
