@@ -631,8 +631,10 @@ namespace Quatalia.Framework.Domain.Time
         public void TestNow()
         {
             USTimeZone zone = USTimeZone.LocalTimeZone();
+            System.DateTime before = System.DateTime.Now;
             System.DateTime local = zone.Now;
-            Assert.AreEqual(System.DateTime.Now, local);
+            System.DateTime after = System.DateTime.Now;
+            Assert.IsTrue(local >= before && local <= after);
         }
 
 		#endregion
