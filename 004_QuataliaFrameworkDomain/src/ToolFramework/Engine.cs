@@ -239,8 +239,8 @@ namespace Quatalia.Framework.Domain.ToolFramework {
         /// </summary>
         private void PrimeEngine() {
             try {
-                // Any failure in building the toolbox or reading configuration is only reported,
-                // not thrown, so the engine can end up with a null ToolBox.
+                // Any failure in building the toolbox or reading configuration is reported and
+                // then rethrown, so the engine is never left with a null ToolBox.
                 this.ToolBox = this.CreateToolBox();
 
                 if (ToolConfiguration.Settings.ContainsKey(CONFIG_POOL_SIZE)) {
@@ -256,6 +256,7 @@ namespace Quatalia.Framework.Domain.ToolFramework {
                 }
             } catch (Exception e) {
                 this.RaiseException(e);
+                throw;
             }
         }
 
