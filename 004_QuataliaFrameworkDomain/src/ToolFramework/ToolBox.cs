@@ -431,7 +431,7 @@ namespace Quatalia.Framework.Domain.ToolFramework
                 // "Quatalia.Framework.Domain" matches a requested "quatalia.framework.domain.dll".
                 if ( assemblyName.ToLower().IndexOf(key.ToLower()) > -1 )
                 {
-                    loadedAssembly = (Assembly)this.LoadedAssembliesHash[assemblyName];
+                    loadedAssembly = (Assembly)this.LoadedAssembliesHash[key];
                     break;
                 }
             }
