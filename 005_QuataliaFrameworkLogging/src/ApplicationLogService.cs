@@ -6,6 +6,7 @@ namespace Quatalia.Framework.Logging
 	using System.Configuration;
 	using System.Collections;
 	using System.Reflection;
+	using System.Runtime.CompilerServices;
 	using Quatalia.Framework.Configuration;
 	using Quatalia.Framework.Domain.Exceptions;
 	using Quatalia.Framework.Logging.Configuration;
@@ -170,11 +171,12 @@ namespace Quatalia.Framework.Logging
 		/// <summary>
 		/// Registers an application as just having started.
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		public long RegisterApplicationStartup()
 		{
-			// This reports the assembly that holds ApplicationLogService, not the caller's
-			// assembly; callers that want their own name and version must pass their assembly.
-			return RegisterApplicationStartup(Assembly.GetExecutingAssembly());
+			// This reports the assembly that called this method, so the caller's name and
+			// version are registered.
+			return RegisterApplicationStartup(Assembly.GetCallingAssembly());
 		}
 		
 		/// <summary>
