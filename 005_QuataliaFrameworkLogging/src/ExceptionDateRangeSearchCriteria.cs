@@ -48,7 +48,7 @@ namespace Quatalia.Framework.Logging
             if (StackTrace != null && StackTrace.Length > 0) parms.Add(new SqlParameter(PARAM_STACKTRACE, StackTrace));
             if (User != null && User.Length > 0) parms.Add(new SqlParameter(PARAM_USER, User));
             if (Server != null && Server.Length > 0) parms.Add(new SqlParameter(PARAM_SERVER, Server));
-            // Severity is held but never sent as a parameter, so it does not narrow the search.
+            if (Severity != Severity.None) parms.Add(new SqlParameter(PARAM_SEVERITY, Convert.ToInt16(Severity)));
             if (Source != null && Source.Length > 0) parms.Add(new SqlParameter(PARAM_SOURCE, Source));
 
             return parms;

@@ -174,7 +174,8 @@ namespace Quatalia.Stubs.SqlServer
 				return dts != null && (DateTime)dts >= start && (DateTime)dts < end
 					&& Like(t, r, "Description", call.Text("@Description")) && Like(t, r, "StackTrace", call.Text("@StackTrace"))
 					&& Like(t, r, "User", call.Text("@User")) && Like(t, r, "Server", call.Text("@Server"))
-					&& Like(t, r, "Source", call.Text("@Source"));
+					&& Like(t, r, "Source", call.Text("@Source"))
+					&& (call.Param("@Severity") == null || Is(t, r, "Severity", call.Param("@Severity")));
 			}, r => r[0], EXCEPTION_COLUMNS);
 		}
 
