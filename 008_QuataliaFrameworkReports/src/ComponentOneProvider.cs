@@ -149,8 +149,8 @@ namespace Quatalia.Framework.Reports
 			// order in the report layout.
 			Field f = parentReport.Fields[subreportSectionIndex];
 
-			// Visible is set to the flag as passed, so a true argument leaves the field visible.
-			f.Visible = isSuppressed;
+			// Visible is set to the inverse of the flag, so a true argument hides the field.
+			f.Visible = !isSuppressed;
 		}
 
 		public byte[] GeneratePrintStream(string reportName, 
