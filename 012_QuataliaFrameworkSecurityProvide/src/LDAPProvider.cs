@@ -32,8 +32,8 @@ namespace Quatalia.Framework.SecurityProviders
         private const string SAM_ACCOUNT_NAME_KEY = "samAccountName";
 
         /// <summary>
-        /// Values are inserted with String.Format and are not XML-escaped, so a quote or angle
-        /// bracket in a name or group would yield a document XmlDocument cannot load.
+        /// Values are inserted with String.Format, so directory values are XML-escaped before
+        /// insertion to keep the document loadable by XmlDocument.
         /// </summary>
         private const string TEMPLATE_ROLES_XML_USER_NODE = "<User IsAuthenticated='True' EmployeeId='{0}' FirstName='{1}' MiddleName='{2}' LastName='{3}' Email='{4}' GUID='{5}' StatusCD='{6}'><Applications>{7}</Applications></User>";
         private const string TEMPLATE_ROLES_XML_APPLICATION_NODE = "<Application Name='{0}' TypeCD='MSWEB' GUID='{1}' SecurityCD='SQL' StatusCD='ACTIVE' AppViewTypeCD='INTERNAL' AppLoginURL='' AppLoginIP='' AppCategory='' AppDescription='{0}' ETenetLoginURL='' CredentialTypeCD=''><Roles>{2}</Roles></Application>";
@@ -245,7 +245,7 @@ namespace Quatalia.Framework.SecurityProviders
         {
             string template = TEMPLATE_ROLES_XML_USER_NODE;
             object[] parameters = new object[] {
-                3, user.FirstName, user.MiddleName, user.LastName, user.EmailAddressFor("Work"),
+                3, XmlEscape(user.FirstName), XmlEscape(user.MiddleName), XmlEscape(user.LastName), XmlEscape(Convert.ToString(user.EmailAddressFor("Work"))),
                 user.Guid.ToString(), string.Empty, ApplicationXmlUsing(application, groups)
             };
 
@@ -279,7 +279,12 @@ namespace Quatalia.Framework.SecurityProviders
         {
             // A distinguished name without "CN=" becomes an empty role name; the group is still
             // emitted as a Role.
-            return String.Format(TEMPLATE_ROLES_XML_ROLE_NODE, ParseGroupNameFrom(@group.DistinguishedName), facilityXml);
+            return String.Format(TEMPLATE_ROLES_XML_ROLE_NODE, XmlEscape(ParseGroupNameFrom(@group.DistinguishedName)), facilityXml);
+        }
+
+        private static string XmlEscape(string value)
+        {
+            return global::System.Security.SecurityElement.Escape(value);
         }
 
         private string AllFacilitiesXml()
