@@ -231,6 +231,10 @@ namespace Quatalia.Framework.ToolFramework.Domain
 			// The factory and the static counter are taken afresh on every run. ToolBox is null
 			// here if building it failed in the constructor, since that error was only reported,
 			// not thrown.
+			if (ToolBox == null)
+			{
+				throw new InvalidOperationException("ToolBox was not built; check the toolbox configuration.");
+			}
 			TaskFactory = ToolBox.TaskFactory;
 			PrimTasksRead = 0;
 
