@@ -200,11 +200,16 @@ namespace Quatalia.Framework.ToolFramework.Domain
         private void AbortWorkers()
         {
             IsAborted = true;
+            bool abortSelf = false;
             lock (WorkerPoolList.SyncRoot)
             {
                 foreach (Thread thread in WorkerPoolList)
                 {
-                    if (thread.IsAlive)
+                    if (thread == Thread.CurrentThread)
+                    {
+                        abortSelf = true;
+                    }
+                    else if (thread.IsAlive)
                     {
                         thread.Abort();
                     }
@@ -212,6 +217,10 @@ namespace Quatalia.Framework.ToolFramework.Domain
                 // Clearing the list lets SleepWhileFinishingWork return without waiting for the
                 // aborted threads to stop.
                 WorkerPoolList.Clear();
+            }
+            if (abortSelf)
+            {
+                Thread.CurrentThread.Abort();
             }
         }
         #endregion
