@@ -130,7 +130,7 @@ namespace PowerShellObjectTemplates
       // Text content wins: attributes and child elements of such a node are not read.
       if(node.FirstChild is XmlText)
       {
-        return ((XmlText)node.FirstChild).Value;
+        return ExpandString(((XmlText)node.FirstChild).Value);
       }
       else
       {
@@ -144,10 +144,12 @@ namespace PowerShellObjectTemplates
     public object ReadFile(string filename)
     {
       XmlDocument doc = new XmlDocument();
-			XmlTextReader reader = new XmlTextReader(filename);
-      // No resolver, so external references in the file are not resolved.
-      reader.XmlResolver = null;
-      doc.Load(reader);
+			using(XmlTextReader reader = new XmlTextReader(filename))
+      {
+        // No resolver, so external references in the file are not resolved.
+        reader.XmlResolver = null;
+        doc.Load(reader);
+      }
       XmlElement rootElement = doc.DocumentElement;
       object ht = Parse(rootElement);
 
