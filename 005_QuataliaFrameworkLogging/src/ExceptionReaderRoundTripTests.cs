@@ -40,6 +40,12 @@ namespace Quatalia.Framework.Logging
 			Assert.AreEqual(1, byDate.Count);
 			Assert.AreEqual(logged.Message, ((EnterpriseException)byDate[0]).Message);
 
+			// The severity narrows the search: only its own severity finds it.
+			range.Severity = Severity.Warning;
+			Assert.AreEqual(0, reader.Read(range).Count);
+			range.Severity = Severity.Error;
+			Assert.AreEqual(1, reader.Read(range).Count);
+
 			// A day earlier holds nothing of this source.
 			range.FromDate = logged.Timestamp.AddDays(-2);
 			range.ToDate = logged.Timestamp.AddDays(-1);
