@@ -133,10 +133,12 @@ namespace PowerShellObjectTree
     public PSObject ReadFile(string filename)
     {
       XmlDocument doc = new XmlDocument();
-			XmlTextReader reader = new XmlTextReader(filename);
-      // No resolver, so external entities and DTDs referenced by the file are not fetched.
-      reader.XmlResolver = null;
-      doc.Load(reader);
+			using(XmlTextReader reader = new XmlTextReader(filename))
+      {
+        // No resolver, so external entities and DTDs referenced by the file are not fetched.
+        reader.XmlResolver = null;
+        doc.Load(reader);
+      }
       return ReadXml(doc);
     }
 
