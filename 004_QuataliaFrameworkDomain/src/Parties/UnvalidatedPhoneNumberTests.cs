@@ -93,11 +93,11 @@ namespace Quatalia.Framework.Domain.Parties
             number.Parse(INT_PHONE_NUMBER_EXT);
             
             Assert.AreEqual(INT_PHONE_NUMBER_EXT, number.Text);
-            Assert.AreEqual(COUNTRY_CODE, number.CountryCode, COUNTRY_CODE);
-            Assert.AreEqual(AREA_CODE, number.AreaCode, AREA_CODE);
-            Assert.AreEqual(EXCHANGE, number.Exchange, EXCHANGE);
-            Assert.AreEqual(LINE_NUMBER, number.LineNumber, LINE_NUMBER);
-            Assert.AreEqual(EXTENSION, number.Extension, EXTENSION);
+            Assert.AreEqual(COUNTRY_CODE, number.CountryCode);
+            Assert.AreEqual(AREA_CODE, number.AreaCode);
+            Assert.AreEqual(EXCHANGE, number.Exchange);
+            Assert.AreEqual(LINE_NUMBER, number.LineNumber);
+            Assert.AreEqual(EXTENSION, number.Extension);
             Assert.IsTrue(number.Validate());
         }
 
