@@ -13,13 +13,9 @@ dotnet build Quatalia.sln -nologo -v q || { echo "0 passed, 1 failed"; exit 1; }
 # The test Active Directory domain (Samba AD DC on 127.0.0.1), left running for the next run.
 bash "$ROOT/scripts/samba-ad.sh" || { echo "0 passed, 1 failed"; exit 1; }
 
-# One test can't pass under Mono (README): USTimeZoneTests.TestNow compares two readings of the clock
-# to the tick, and Mono's clock moves every microsecond. The run list names every fixture, and that
-# fixture's other tests one by one (every class of the test files: NUnit skips names that hold no test).
+# The run list names every fixture (every class of the test files: NUnit skips names that hold no test).
 awk '/^[ \t]*namespace /{ns=$2; sub(/[;{].*/,"",ns)} /class [A-Za-z0-9_]+/{match($0,/class [A-Za-z0-9_]+/); print ns "." substr($0,RSTART+6,RLENGTH-6)}' \
-  $(find 0*/src tests -name '*.cs') | grep -v '\.USTimeZoneTests$' > bin/runlist.txt
-awk '/\[Test[](,]/{t=1; next} t && /void /{match($0,/void [A-Za-z0-9_]+/); m=substr($0,RSTART+5,RLENGTH-5); if (m != "TestNow") print "Quatalia.Framework.Domain.Time.USTimeZoneTests." m; t=0}' \
-  004_QuataliaFrameworkDomain/src/Time/USTimeZoneTests.cs >> bin/runlist.txt
+  $(find 0*/src tests -name '*.cs') > bin/runlist.txt
 
 cd "$ROOT/bin"
 # The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.
