@@ -87,6 +87,15 @@ namespace ActiveDirectoryServices
             // The empty parts from ";;" are skipped, and "User Name=" becomes null.
             Assert.AreEqual(CONNECTION_STRING_NO_LOGIN_INFO, this.AADServices.ConnectionString);
         }
+
+        [Test]
+        public void TestPasswordHoldingAnEqualsSign()
+        {
+            // The whole password is kept, whether given apart or in a connection string.
+            Assert.AreEqual(CONNECTION_STRING_PASSWORD_WITH_EQUALS_SIGN, new LookUpService("domain.net", "administrator", "Pass=word1").ConnectionString);
+            this.AADServices.ConnectionString = CONNECTION_STRING_PASSWORD_WITH_EQUALS_SIGN;
+            Assert.AreEqual(CONNECTION_STRING_PASSWORD_WITH_EQUALS_SIGN, this.AADServices.ConnectionString);
+        }
         #endregion
 
         #region Constants
@@ -94,6 +103,7 @@ namespace ActiveDirectoryServices
         private const string CN = "A\\B;C=D,E+F<G>H\"";
         private const string CN_PREPARED = "A\\\\B\\;C\\=D\\,E\\+F\\<G\\>H\\\"";
         private const string CONNECTION_STRING = "Domain Name=domain.net;User Name=administrator;Password=Password1;Authentication Type=Secure";
+        private const string CONNECTION_STRING_PASSWORD_WITH_EQUALS_SIGN = "Domain Name=domain.net;User Name=administrator;Password=Pass=word1;Authentication Type=Secure";
         private const string CONNECTION_STRING_NO_LOGIN_INFO = "Domain Name=domain.net;User Name=;Password=;Authentication Type=Secure";
         private const string CONNECTION_STRING_JUST_DOMAIN = "Domain Name=domain.net";
         private const string CONNECTION_STRING_WITH_EXTRA_SEMICOLON_AT_THE_END = ";Domain Name=domain.net;;";

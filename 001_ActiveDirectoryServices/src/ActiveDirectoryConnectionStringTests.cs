@@ -218,6 +218,10 @@ namespace ActiveDirectoryServices
             ADConnectionString = new ActiveDirectoryConnectionString(CONNECTION_STRING);
 
             Assert.AreEqual(PASSWORD, ADConnectionString.Password);
+
+            // A password may hold '='.
+            ADConnectionString = new ActiveDirectoryConnectionString("Domain Name=domain.net;Password=Pass=word1");
+            Assert.AreEqual("Pass=word1", ADConnectionString.Password);
         }
 
         [Test]
