@@ -42,6 +42,13 @@ namespace Quatalia.Framework.Domain.Collections
                 Assert.IsFalse(
                 property.Equals(new TemporalProperty(propertyValue, null)),
                 "Equal failed to recognize non equal effectivities with null");
+
+            // The same hours of the morning and of the evening are different ranges.
+            DateRange morning = new DateRange(new DateTime(2006, 2, 1, 9, 0, 0), new DateTime(2006, 2, 1, 10, 0, 0));
+            DateRange evening = new DateRange(morning.StartDate.AddHours(12), morning.EndDate.AddHours(12));
+            Assert.IsFalse(
+                new TemporalProperty(propertyValue, morning).Equals(new TemporalProperty(propertyValue, evening)),
+                "Equal failed to tell the evening from the morning");
         }
 
         [Test]

@@ -152,6 +152,11 @@ namespace Quatalia.Framework.Domain.Text
             Assert.AreEqual(TEST_KEY, tag.Name);
             Assert.AreEqual(string.Empty, tag.ValueProperty);
             Assert.AreEqual(TEST_FORMAT, tag.Format);
+
+            // A colon inside the format belongs to the format, not to a property.
+            tag = new TemplateTag("<%#item{HH:mm}#%>");
+            Assert.AreEqual(string.Empty, tag.ValueProperty);
+            Assert.AreEqual("HH:mm", tag.Format);
         }
 
         [Test]
