@@ -68,6 +68,10 @@ namespace Quatalia.Framework.Reports
 			report.SetSubreportDataSource("Details");
 
 			Assert.AreEqual("PDF\nTitle: Sales\nDetails:\n  Title: Sales\n  Product\n  Gadgets\nProduct\nGadgets\n", Text(report.Provider.GenerateExportStream(ExportFormat.PDF)));
+
+			// A suppressed subreport is left out.
+			report.Provider.SuppressSubreport(1, true);
+			Assert.AreEqual("PDF\nTitle: Sales\nProduct\nGadgets\n", Text(report.Provider.GenerateExportStream(ExportFormat.PDF)));
 		}
 
 		[Test]
