@@ -1,7 +1,7 @@
 # Checks each job of PowerShellObjectTemplates in PowerShell 7; prints "N passed, N failed".
 Import-Module (Join-Path $PSScriptRoot '../../bin/PowerShellObjectTemplates.psd1')
 $xml = Join-Path ([IO.Path]::GetTempPath()) 'PowerShellObjectTemplatesTests.xml'
-Set-Content $xml '<config home="$HOME"><server host="h1" port="1"/><user name="a"/><user name="b"/><list><item>x</item></list></config>'
+Set-Content $xml '<config home="$HOME"><server host="h1" port="1"/><user name="a"/><user name="b"/><list><item>x</item></list><dir>$HOME</dir></config>'
 $script:passed = 0; $script:failed = 0
 function Check([string]$name, [scriptblock]$test) {
     try { if (& $test) { $script:passed++ } else { $script:failed++; "FAILED: $name" } }
@@ -12,7 +12,7 @@ function Throws([scriptblock]$block) { try { & $block; $false } catch { $true } 
 Check 'Get-XmlConfig writes the name with " mod2"' { (Get-XmlConfig $xml) -eq "$xml mod2" }
 Check 'Get-XmlConfig refuses an empty name' { Throws { Get-XmlConfig '' } }
 $tables = [PowerShellObjectTemplates.ReadXmlConfig]::new($ExecutionContext).ReadFile($xml)
-Check 'ReadXmlConfig expands attributes and nests tables' { $tables.home -eq $HOME -and @($tables.user).Count -eq 2 -and $tables.server[0].port -eq '1' }
+Check 'ReadXmlConfig expands attributes and element text and nests tables' { $tables.home -eq $HOME -and $tables.dir[0] -eq $HOME -and @($tables.user).Count -eq 2 -and $tables.server[0].port -eq '1' }
 Check 'ReadXmlConfig without a context leaves attributes as written' { [PowerShellObjectTemplates.ReadXmlConfig]::new().ReadFile($xml).home -eq '$HOME' }
 $flatten = [PowerShellObjectTemplates.FlattenArrays]::new($tables)
 $flatten.Process('server'); $flatten.Process('list')
