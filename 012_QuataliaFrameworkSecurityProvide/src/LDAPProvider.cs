@@ -284,7 +284,7 @@ namespace Quatalia.Framework.SecurityProviders
 
         private static string XmlEscape(string value)
         {
-            return global::System.Security.SecurityElement.Escape(value);
+            return System.Security.SecurityElement.Escape(value);
         }
 
         private string AllFacilitiesXml()
