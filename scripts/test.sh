@@ -15,7 +15,7 @@ bash "$ROOT/scripts/samba-ad.sh" || { echo "0 passed, 1 failed"; exit 1; }
 
 # The run list names every fixture (every class of the test files: NUnit skips names that hold no test).
 awk '/^[ \t]*namespace /{ns=$2; sub(/[;{].*/,"",ns)} /class [A-Za-z0-9_]+/{match($0,/class [A-Za-z0-9_]+/); print ns "." substr($0,RSTART+6,RLENGTH-6)}' \
-  $(find 0*/src tests -name '*.cs') > bin/runlist.txt
+  $(find */src tests -name '*.cs') > bin/runlist.txt
 
 cd "$ROOT/bin"
 # The ADAM security stand-in, on a free port of this run; the test settings are pointed at it.

@@ -8,7 +8,7 @@ using ActiveDirectoryServices;
 namespace DirectoryJobs
 {
 	/// <summary>
-	/// Each Active Directory job of 001 against the test domain, printing what the directory gives back.
+	/// Each Active Directory job of ActiveDirectoryServices against the test domain, printing what the directory gives back.
 	/// </summary>
 	public static class Program
 	{
