@@ -95,7 +95,7 @@ namespace Quatalia.Framework.Domain.Caching
         {
             get
             {
-                return Elements[index];
+                return Find(index);
             }
 
             set
@@ -170,7 +170,11 @@ namespace Quatalia.Framework.Domain.Caching
                 thisElement = Elements[thisKey] as CacheElement;
                 Elements.Remove(thisKey);
 
-                RaiseRemovedEvent(thisKey, thisElement.Value);
+                // A key the caller removed after it was listed is gone already and raises nothing.
+                if (thisElement != null)
+                {
+                    RaiseRemovedEvent(thisKey, thisElement.Value);
+                }
             }
         }
 
@@ -388,8 +392,9 @@ namespace Quatalia.Framework.Domain.Caching
 
 
             // The table must exist and the flag must be true before the thread starts, or the
-            // sweep loop would exit at once.
-            Elements = new Hashtable();
+            // sweep loop would exit at once. Writes are synchronized, since the sweeper removes
+            // from the table while callers add and remove.
+            Elements = Hashtable.Synchronized(new Hashtable());
             i_IsActive = true;
 
             GarbageCollectionThread = new Thread(new ThreadStart(DoCollections));

@@ -126,6 +126,9 @@ namespace Quatalia.Framework.Domain.Caching
 			string temp = TestCache.Find( "test key2" ) as string;
 			Assert.IsTrue( temp == "test object2" );
 			Assert.IsTrue( TestCache.Find( "key not in cache" ) == null );
+			// The indexer reads back the value it stored, as Find does.
+			TestCache["test key4"] = "test object4";
+			Assert.AreEqual( "test object4", TestCache["test key4"] );
 			TestCache.Close();
 			TestCache = null;
 		}
