@@ -67,7 +67,7 @@ namespace ActiveDirectoryServices
 
 		public Group SearchForGroup( string searchLocation, string attribute, string data )
 		{
-			Group aGroup = new Group();
+			Group aGroup = null;
 
 			using( DirectoryEntry searchEntry = new DirectoryEntry( String.Format( FORMAT_LDAP_SEARCH, DomainName, searchLocation ), ActiveDirectoryUserName, Password, AuthenticationType ) )
 			{
@@ -77,7 +77,12 @@ namespace ActiveDirectoryServices
 					searcher.PropertiesToLoad.AddRange( CreateGroupSearchProperties() );
 					using( SearchResultCollection results = searcher.FindAll() )
 					{
-						BuildGroup( aGroup, results[ 0 ] );
+						// No match leaves the group null, as ILookUpService says.
+						if( results.Count > 0 )
+						{
+							aGroup = new Group();
+							BuildGroup( aGroup, results[ 0 ] );
+						}
 					}
 				}
 			}

@@ -128,6 +128,22 @@ namespace ActiveDirectoryServices
 
         #endregion UsersInGroup()
 
+        #region SearchForGroup()
+
+        /// <summary>
+        /// On the test domain (scripts/samba-ad.sh): a group that does not exist is null.
+        /// </summary>
+        [Test]
+        public void TestSearchForAGroupThatDoesNotExist()
+        {
+            LookUpService service = new LookUpService(DEV_QUAVIZO_CONNECTION_STRING);
+
+            Assert.IsNotNull(service.SearchForGroup("DC=corp,DC=example", "sAMAccountName", "hID.Managers"));
+            Assert.IsNull(service.SearchForGroup("DC=corp,DC=example", "sAMAccountName", "No.Such.Group"));
+        }
+
+        #endregion SearchForGroup()
+
         #region GroupsForUser()
 
         [Test]
