@@ -32,9 +32,9 @@ namespace Quatalia.Framework.Domain.Measurements {
 			// operand is returned unchanged.
 			if (lhOperhand.Phenomenon.Name == rhOperhand.Phenomenon.Name) {
 				if (lhOperhand.Quantity == null) {
-					// The left side takes the right side's quantity object itself, so the two
-					// measurements then share one quantity.
-					lhOperhand.Quantity = rhOperhand.Quantity;
+					// The left side takes a copy of the right side's quantity, so later additions
+					// into the left side leave the right side as it was.
+					lhOperhand.Quantity = rhOperhand.Quantity == null ? null : new Quantity(((Quantity)rhOperhand.Quantity).Value, ((Quantity)rhOperhand.Quantity).Unit);
 				}
 				else {
 					((Quantity)lhOperhand.Quantity).Value += ((Quantity)rhOperhand.Quantity).Value;

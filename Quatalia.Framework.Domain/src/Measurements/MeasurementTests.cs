@@ -153,6 +153,13 @@ namespace Quatalia.Framework.Domain.Measurements
 
             Assert.IsTrue(((Quantity)m1.Quantity).Value == TEST_QUANTITY - 22);
 
+            // A measurement without a quantity takes m2's value; adding into it leaves m2 at 2.
+            Measurement total = new Measurement(p);
+            total += m2;
+            total += m2;
+
+            Assert.AreEqual(4, ((Quantity)total.Quantity).Value);
+            Assert.AreEqual(2, ((Quantity)m2.Quantity).Value);
         }
 
         /// <summary>
